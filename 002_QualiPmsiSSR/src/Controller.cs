@@ -71,6 +71,9 @@ namespace QualiPmsiSSR
         /// </summary>
         static internal void ReloadMainView()
         {
+            // Before the main window of this base is shown (choice of the scale on a new base),
+            // there is nothing to reload: the window being built reads the saved choice.
+            if (mainView == null || !mainView.Visible) return;
             mainView.Hide();
             mainView = new MainView(new MainModel(instanceDAO), new QualityControlModel(instanceDAO));
             mainView.Show();

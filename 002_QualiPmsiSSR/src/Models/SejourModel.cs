@@ -99,7 +99,7 @@ namespace QualiPmsiSSR.Models
             }
             else if (reader.GetInt32(6) == 2)
             {
-                Séjour.Sexe = Sexe.Feminin;
+                Séjour.Sexe = Sexe.Féminin;
             }
 
             // Hospitalisation types other than 1 to 4 leave TypeHospi at its default, and
@@ -107,16 +107,16 @@ namespace QualiPmsiSSR.Models
             switch (reader.GetInt32(8))
             {
                 case 1:
-                    Séjour.TypeHospi = TypeHospitalisation.Complete;
+                    Séjour.TypeHospi = TypeHospitalisation.Complète;
                     break;
                 case 2:
-                    Séjour.TypeHospi = TypeHospitalisation.DeJour;
+                    Séjour.TypeHospi = TypeHospitalisation.PartielleJour;
                     break;
                 case 3:
-                    Séjour.TypeHospi = TypeHospitalisation.DeNuit;
+                    Séjour.TypeHospi = TypeHospitalisation.PartielleNuit;
                     break;
                 case 4:
-                    Séjour.TypeHospi = TypeHospitalisation.SéancesSeules;
+                    Séjour.TypeHospi = TypeHospitalisation.Séance;
                     break;
             }
 
@@ -315,13 +315,13 @@ namespace QualiPmsiSSR.Models
 		{
 			switch (Séjour.TypeHospi)
 			{
-				case TypeHospitalisation.Complete:
+				case TypeHospitalisation.Complète:
 					return "Hospitalisation complète";
-				case TypeHospitalisation.DeJour:
+				case TypeHospitalisation.PartielleJour:
 					return "Hospitalisation partielle de jour";
-				case TypeHospitalisation.DeNuit:
+				case TypeHospitalisation.PartielleNuit:
 					return "Hospitalisation partielle de nuit";
-				case TypeHospitalisation.SéancesSeules:
+				case TypeHospitalisation.Séance:
 					return "Séances";
 				default:
 					return "Type d'hospitalisation inconnu";

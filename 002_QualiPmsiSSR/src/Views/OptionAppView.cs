@@ -4,7 +4,6 @@ namespace QualiPmsiSSR.Views
     using Xwt;
     using Xwt.Drawing;
     using QualiPmsiSSR;
-    using QualiPmsiSSR.Controllers;
     using System.IO;
 
     /// <summary>
@@ -102,7 +101,7 @@ namespace QualiPmsiSSR.Views
                 }
                 else if (!fileSelected.FileName.EndsWith("grpssr.exe"))
                 {
-                    QualiPmsiSSR.MessageDialogXP.ShowWarning("Le fichier sélectionné ne semble pas correspondre avec le programme de groupage fournit par l'ATIH (grpssr.exe)", null);
+                    QualiPmsiSSR.Views.MessageDialogXP.ShowWarning("Le fichier sélectionné ne semble pas correspondre avec le programme de groupage fournit par l'ATIH (grpssr.exe)", null);
                 }
             }
 

@@ -3,7 +3,6 @@ namespace QualiPmsiSSR.Views
     using System;
     using Xwt;
     using Xwt.Drawing;
-    using QualiPmsiSSR.Controllers;
     using QualiPmsiSSR.Models;
 
     /// <summary>

@@ -289,7 +289,7 @@ namespace QualiPmsiSSR.Views
 			}
 			// Full hospitalisation (HospC) counts attendance in days. Any other type counts it in
 			// visits.
-			if (model.Séjour.TypeHospi == TypeHospitalisation.HospC) {
+			if (model.Séjour.TypeHospi == TypeHospitalisation.Complète) {
 				vbox.PackStart (new Label ("Présence :  " + model.Séjour.NbJoursPresent () + " journées"));
 			} else {
 				vbox.PackStart (new Label ("Présence :  " + model.Séjour.NbJoursPresent () + " venues"));
@@ -403,8 +403,8 @@ namespace QualiPmsiSSR.Views
 			vboxUM.PackStart(hboxAutor);
 
 			// Creating Frame Data
-			foreach (string t in model.Autorisations) {
-				comboType.Items.Add (t);
+			foreach (string item in model.Autorisations) {
+				comboType.Items.Add (item);
 			}
 			// The UM entry and authorisation combo share a width of 130. The four mode and
 			// destination combos below copy it.
@@ -416,24 +416,24 @@ namespace QualiPmsiSSR.Views
 			entréelibelle.TooltipText = "Mode d'entré";
 			vboxUM.PackStart (checkLitsoins);
 
-			foreach (string t in model.ModesEntree) {
-				comboBoxes[0].Items.Add (t);
+			foreach (string item in model.ModesEntree) {
+				comboBoxes[0].Items.Add (item);
 			}
 			Label provlibelle = new Label ("Prov. :");
 			provlibelle.TooltipText = "Provenance";
-			foreach (string t in model.Provenances) {
-				comboBoxes[1].Items.Add (t);
+			foreach (string item in model.Provenances) {
+				comboBoxes[1].Items.Add (item);
 			}
 			labels[8].MarginTop = 5;
 			labels[10].Text = "Mode :";
 			labels[10].TooltipText = "Mode de sortie";
-			foreach (string t in model.ModesSortie) {
-				comboBoxes[2].Items.Add (t);
+			foreach (string item in model.ModesSortie) {
+				comboBoxes[2].Items.Add (item);
 			}
 			labels[9].Text = "Dest. :";
 			labels[9].TooltipText = "Destination";
-			foreach (string t in model.Destinations) {
-				comboBoxes[3].Items.Add (t);
+			foreach (string item in model.Destinations) {
+				comboBoxes[3].Items.Add (item);
 			}
 			HBox hboxDates0 = new HBox ();
 			hboxDates0.PackStart(labels[7]);
@@ -611,7 +611,7 @@ namespace QualiPmsiSSR.Views
 		/// </summary>
 		private void updateInfoGroupage(RHS rhs)
 		{
-			if (model.Séjour.TypeHospi == TypeHospitalisation.HospC) {
+			if (model.Séjour.TypeHospi == TypeHospitalisation.Complète) {
 				// This markup opens a <b> tag that is closed further down, once the GME and GMT
 				// have been appended. The two writes must stay together.
 				labels [3].Markup = "<b>GME du séjour :  ";
@@ -690,7 +690,7 @@ namespace QualiPmsiSSR.Views
 			RHS rhs = model.Séjour.RHS [index];
 			// For HospC the header describes the whole stay, so it is filled only once, when
 			// labels[3] is still empty. Other types refresh it for each RHS.
-			if (model.Séjour.TypeHospi != TypeHospitalisation.HospC || string.IsNullOrEmpty (labels [3].Markup)) {
+			if (model.Séjour.TypeHospi != TypeHospitalisation.Complète || string.IsNullOrEmpty (labels [3].Markup)) {
 				updateInfoGroupage (rhs);
 			}
 			labels [2].Markup = "<b>RHS n° " + (index + 1) + " / " + 

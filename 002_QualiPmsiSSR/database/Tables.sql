@@ -1,0 +1,11 @@
+create table Option (Cle text primary key, Valeur text);
+insert into Option (Cle, Valeur) values ('Tarif', 'GMT_OQN');
+insert into Option (Cle, Valeur) values ('Filtre', '');
+create table Filtre (Nom text primary key, Import text, FINESS text, Sexe integer, DatePresent1 integer, DatePresent2 integer, DateEntree1 integer, DateEntree2 integer, DateSortie1 integer, DateSortie2 integer);
+create table Import (Timestamp integer, Fichier text, Taille integer);
+create table ImportRHS (Import integer, RHS_ID integer);
+create table Sejour (FINESS integer, Numero integer, NumAdmin integer, GME text, GMT integer, DateDebut integer, DateFin integer, DateNaissance integer, Sexe integer, CodePostal integer, TypeHospi integer, DateInterChir integer, ProjetTherapeutique integer, Tarif real, unique (FINESS, Numero));
+create table RHS (ID integer primary key autoincrement, FINESS integer, NumSejour integer, Semaine integer, Annee integer, GME text, GMT integer, CodeRetour integer, DateEntree integer, ModeEntree text, Provenance text, DateSortie integer, ModeSortie text, Destination text, Presences integer, UM text, Autorisation text, FPP text, MMP text, AE text, Dependances integer, LISP integer, NbJourPresent integer, unique (FINESS, NumSejour, Semaine, Annee, Presences));
+create table Diagnostic (RHS_ID integer, Code text);
+create table ActeCSARR (RHS_ID integer, Code text, Appareillage text, ModulateurLieu text, ModulateurPatient1 text, ModulateurPatient2 text, Intervenant integer, NbRealisation integer, DateRealisation integer, NbPatient integer, NbIntervenant integer, ExtDoc text);
+create table ActeCCAM (RHS_ID integer, DateRealisation integer, Code text, Phase integer, Activite integer, ExtDoc text, NbRealisation integer);
