@@ -17,6 +17,8 @@ namespace Xwt
 		Label(Gtk.Label label) : base(label)
 		{
 			this.label = label;
+			// GTK# makes labels with mnemonics: an underscore in a file name must show.
+			label.UseUnderline = false;
 			label.Xalign = 0;
 		}
 

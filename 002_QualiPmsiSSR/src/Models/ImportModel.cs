@@ -89,6 +89,8 @@ namespace QualiPmsiSSR.Models
 		{
 			foreach (var rhs in séjour.RHS)
 			{
+				// An ungrouped RHS is stored with an empty GME and GMT 0, so it gets no tariff.
+				if (rhs.Groupage == null) rhs.Groupage = new Groupage { GME = "" };
 				var reader = dao.ExecuteReader("select Code from {0}.{1} where GME=?", rhs.Groupage.GME);
 				//on simule une List d'int comme SetGMTsoinPalliatif prend 2 params
 				var listGmt = new List<int>();

@@ -138,8 +138,8 @@ namespace QualiPmsiSSR.Models
             BaseDernierRhs = DataAccess.DateFromInteger(reader.GetInt32(1));
 
             // The minimum is taken only over DateSortie > 0, so that a zero date cannot become the
-            // first record date.
-            BasePremierRhs = DataAccess.DateFromInteger(Convert.ToInt32(dao.ExecuteScalar("select min(DateSortie) from RHS where DateSortie > 0")));
+            // first record date. With no exit date at all it is null, read as 0.
+            BasePremierRhs = DataAccess.DateFromInteger(Convert.ToInt32(dao.ExecuteScalar("select min(DateSortie) from RHS where DateSortie > 0") as long? ?? 0));
 
             loadStatFiltre();
 
@@ -199,7 +199,7 @@ namespace QualiPmsiSSR.Models
             FiltreNbSejour = Convert.ToInt32(dao.ExecuteScalar("select count(distinct NumSejour) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter));
             // As in LoadStat, only DateSortie > 0 is kept, so a zero date is not taken as the
             // first record.
-            FiltrePremierRhs = DataAccess.DateFromInteger(Convert.ToInt32(dao.ExecuteScalar("select min(DateSortie) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where DateSortie > 0 and " + Controller.InstanceFilter)));
+            FiltrePremierRhs = DataAccess.DateFromInteger(Convert.ToInt32(dao.ExecuteScalar("select min(DateSortie) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where DateSortie > 0 and " + Controller.InstanceFilter) as long? ?? 0));
 
             RecetteGmeSansGmtCorrespondant = Convert.ToInt32(dao.ExecuteScalar("select count(distinct Sejour.Numero) from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour where Sejour.GMT=0 and " + Controller.InstanceFilter));
 
@@ -212,9 +212,9 @@ namespace QualiPmsiSSR.Models
             RecetteTarifTotalGmt = reader[1] == DBNull.Value ? 0 : Convert.ToInt32(reader[1]);
 
             // Groups on the GME text from its sixth character on. Only the groups "0", "1" and "2"
-            // are kept and any other suffix is ignored. A group absent from the result leaves its
-            // two counters at their previous values.
+            // are kept and any other suffix is ignored. A group absent from the result shows 0.
             reader = dao.ExecuteReader("select substr(GME,6), count(*), sum(Tarif) from Sejour where GMT != 0 and Numero in (select NumSejour from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + ") group by substr(GME,6)");
+            RecetteNbGmeZeroJour = RcetteTarifGmeZeroJour = RecetteNbGmeNiveau1 = RecetteTarifGmeNiveau1 = RecetteNbGmeNiveau2 = RecetteTarifGmeNiveau2 = 0;
 
             while (reader.Read())
             {
