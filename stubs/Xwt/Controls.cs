@@ -62,7 +62,7 @@ namespace Xwt
 	}
 
 	/// <summary>
-	/// A label drawn as a link; a click opens its Uri with the desktop's opener.
+	/// A label drawn as a link; a click opens its Uri with the desktop's opener, xdg-open.
 	/// </summary>
 	public class LinkLabel : Label
 	{
@@ -76,7 +76,7 @@ namespace Xwt
 		{
 			Text = text;
 			ButtonPressed += delegate {
-				if (Uri != null) System.Diagnostics.Process.Start(Uri.ToString());
+				if (Uri != null) System.Diagnostics.Process.Start("xdg-open", Uri.ToString());
 			};
 		}
 
@@ -117,6 +117,9 @@ namespace Xwt
 		TextEntry(Gtk.Entry entry) : base(entry)
 		{
 			this.entry = entry;
+			// GTK's default width, near twenty characters, would make rows of entries wider than
+			// the screen.
+			entry.WidthChars = 14;
 			entry.Changed += (o, args) => { if (Changed != null) Changed(this, EventArgs.Empty); };
 			entry.ExposeEvent += drawPlaceholder;
 		}
@@ -369,6 +372,7 @@ namespace Xwt
 		{
 			this.scale = scale;
 			scale.DrawValue = false;
+			scale.WidthRequest = 100;
 			scale.ValueChanged += (o, args) => { if (ValueChanged != null) ValueChanged(this, EventArgs.Empty); };
 		}
 

@@ -63,8 +63,7 @@ namespace Xwt
 		Color backgroundColor = Colors.Transparent;
 		double minWidth = -1, minHeight = -1;
 
-		public event EventHandler MouseEntered;
-		public event EventHandler MouseExited;
+		EventHandler mouseEntered, mouseExited;
 		public event EventHandler ButtonPressed;
 		public event EventHandler GotFocus;
 		public event EventHandler LostFocus;
@@ -79,10 +78,10 @@ namespace Xwt
 			// Crossings into and out of a child's own window are not the pointer entering or
 			// leaving this widget.
 			Outer.EnterNotifyEvent += (o, args) => {
-				if (args.Event.Detail != Gdk.NotifyType.Inferior && MouseEntered != null) MouseEntered(this, EventArgs.Empty);
+				if (args.Event.Detail != Gdk.NotifyType.Inferior && mouseEntered != null) mouseEntered(this, EventArgs.Empty);
 			};
 			Outer.LeaveNotifyEvent += (o, args) => {
-				if (args.Event.Detail != Gdk.NotifyType.Inferior && MouseExited != null) MouseExited(this, EventArgs.Empty);
+				if (args.Event.Detail != Gdk.NotifyType.Inferior && mouseExited != null) mouseExited(this, EventArgs.Empty);
 			};
 			Outer.ButtonPressEvent += (o, args) => {
 				if (ButtonPressed != null) ButtonPressed(this, EventArgs.Empty);
@@ -130,16 +129,38 @@ namespace Xwt
 			set { native.TooltipText = value; }
 		}
 
+		/// <summary>
+		/// The pointer crossings are only seen by a window that holds the children's windows, so
+		/// the event box gets a visible window from the first handler on.
+		/// </summary>
+		public event EventHandler MouseEntered
+		{
+			add { mouseEntered += value; updateWindow(); }
+			remove { mouseEntered -= value; }
+		}
+
+		public event EventHandler MouseExited
+		{
+			add { mouseExited += value; updateWindow(); }
+			remove { mouseExited -= value; }
+		}
+
 		public Color BackgroundColor
 		{
 			get { return backgroundColor; }
-			set
-			{
-				backgroundColor = value;
-				// A transparent widget has no window of its own, so its parent shows through.
-				Outer.VisibleWindow = value.Alpha > 0;
-				if (value.Alpha > 0) Outer.ModifyBg(Gtk.StateType.Normal, value.ToGdk());
-			}
+			set { backgroundColor = value; updateWindow(); }
+		}
+
+		/// <summary>
+		/// Without a colour or a mouse handler the event box has no window, so its parent shows
+		/// through; a visible window without a colour paints the default background.
+		/// </summary>
+		void updateWindow()
+		{
+			bool coloured = backgroundColor.Alpha > 0;
+			Outer.VisibleWindow = coloured || mouseEntered != null || mouseExited != null;
+			if (coloured) Outer.ModifyBg(Gtk.StateType.Normal, backgroundColor.ToGdk());
+			else Outer.ModifyBg(Gtk.StateType.Normal);
 		}
 
 		public CursorType Cursor

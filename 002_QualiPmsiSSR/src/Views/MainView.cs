@@ -162,7 +162,8 @@ namespace QualiPmsiSSR.Views
             var miBugTracker = new MenuItem("Signaler un bug");
             miBugTracker.Clicked += delegate
             {
-                Process.Start(URL_BUG_TRACKER);
+                // Mono hands no address to the desktop by itself: its opener is called by name.
+                Process.Start("xdg-open", URL_BUG_TRACKER);
             };
             miAide.SubMenu.Items.Add(miBugTracker);
             MainMenu = menu;

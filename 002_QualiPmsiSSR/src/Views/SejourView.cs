@@ -627,12 +627,14 @@ namespace QualiPmsiSSR.Views
 					"     Points RR = " + rhs.ScoreRR ().ToString ();
 
 			}
-			Models.InfosGMT infosGMT = model.GetInfosGMT (rhs.Groupage.GME);
+			// An RHS imported ungrouped has no grouping: no GME, GMT 0 and no return code.
+			Groupage groupage = rhs.Groupage ?? new Groupage ();
+			Models.InfosGMT infosGMT = model.GetInfosGMT (groupage.GME);
 			// The GMT code is padded to four digits, so 12 is shown as "0012".
-			labels [3].Markup += rhs.Groupage.GME + "            GMT facturé :  " + infosGMT.Code.ToString ().PadLeft (4, '0') + "</b>";
-			if (rhs.Groupage.CodeRetour != 0) {
+			labels [3].Markup += groupage.GME + "            GMT facturé :  " + infosGMT.Code.ToString ().PadLeft (4, '0') + "</b>";
+			if (groupage.CodeRetour != 0) {
 				// labels[11] is written only when the return code is non-zero.
-				labels [11].Text = "Code retour: " + rhs.Groupage.CodeRetour.ToString () + " - " + model.GetLibCodeRetour (rhs.Groupage.CodeRetour);
+				labels [11].Text = "Code retour: " + groupage.CodeRetour.ToString () + " - " + model.GetLibCodeRetour (groupage.CodeRetour);
 			}
 			// A GMT code of 0 skips the label, zone and tariff lines entirely.
 			if (infosGMT.Code != 0) {
