@@ -57,6 +57,11 @@ namespace Selvira.SSR
 
 		public static int WeekNumber(DateTime date)
 		{
+			// From the Monday of next year's week 1 on, the date belongs to that week.
+			if (date >= FirstDayOfWeek(date.Year + 1, 1))
+			{
+				return 1;
+			}
 			int nbSemaine = 1;
 			DateTime dernierJourSemaine1 = FirstDayOfWeek(date.Year, 1);
 			// Dates before week 1 of their year are counted from the previous year's week 1.

@@ -132,11 +132,13 @@ namespace QualiPmsiSSR
 
             if (ofd.Run())
             {
-                // Run blocks until the import dialog closes, so the filter and summary reload only
-                // after the import has finished.
+                // Run blocks until the import dialog closes, so the filter, summary and lists reload
+                // only after the import has finished. A base still empty has no saved filter to
+                // list the stays of.
                 new ImportView(new ImportModel(instanceDAO, ofd.FileName)).Run(mainView);
                 mainView.LoadFilter();
                 mainView.LoadRésumé();
+                if (!string.IsNullOrEmpty(InstanceFilter.Name)) mainView.LoadListViews();
             }
         }
 

@@ -417,25 +417,28 @@ namespace Xwt
 			this.listBox = listBox;
 		}
 
+		/// <summary>
+		/// Each cell view has a column of its own, so that a click on a text does not toggle a
+		/// tick box beside it.
+		/// </summary>
 		public void Add(CellView cellView)
 		{
-			listBox.Pack(listBox.Column, cellView);
+			var column = new Gtk.TreeViewColumn();
+			listBox.Pack(column, cellView);
+			listBox.Tree.AppendColumn(column);
 		}
 	}
 
 	/// <summary>
-	/// A list without headers whose cell views share one column.
+	/// A list without headers that shows its cell views side by side.
 	/// </summary>
 	public class ListBox : ListView
 	{
-		internal readonly Gtk.TreeViewColumn Column = new Gtk.TreeViewColumn();
-
 		public readonly CellViewCollection Views;
 
 		public ListBox()
 		{
 			HeadersVisible = false;
-			Tree.AppendColumn(Column);
 			Views = new CellViewCollection(this);
 		}
 	}

@@ -28,6 +28,15 @@ namespace Xwt
 				Close();
 			};
 			window.Shown += (o, args) => { if (Shown != null) Shown(this, EventArgs.Empty); };
+			// A window that cannot be resized takes the size of its content, at least Width and
+			// Height.
+			window.SizeRequested += (o, args) => {
+				if (window.Resizable) return;
+				var requisition = args.Requisition;
+				requisition.Width = Math.Max(requisition.Width, (int)width);
+				requisition.Height = Math.Max(requisition.Height, (int)height);
+				args.Requisition = requisition;
+			};
 		}
 
 		public string Title
@@ -53,20 +62,15 @@ namespace Xwt
 			set { height = value; applySize(); }
 		}
 
-		/// <summary>
-		/// A window that cannot be resized keeps its width as a request, since GTK sizes it from
-		/// its content; its height follows the content.
-		/// </summary>
 		public bool Resizable
 		{
 			get { return GtkWindow.Resizable; }
-			set { GtkWindow.Resizable = value; applySize(); }
+			set { GtkWindow.Resizable = value; }
 		}
 
 		void applySize()
 		{
 			GtkWindow.SetDefaultSize((int)width, (int)height);
-			if (!GtkWindow.Resizable) GtkWindow.SetSizeRequest((int)width, -1);
 		}
 
 		public double X

@@ -122,7 +122,10 @@ namespace QualiPmsiSSR.Models
         /// <returns>Copie du filtre.</returns>
         public Filter Clone()
         {
-            return (Filter)this.MemberwiseClone();
+            var clone = (Filter)this.MemberwiseClone();
+            clone.Finess = new List<int>(Finess);
+            clone.Imports = new List<int>(Imports);
+            return clone;
         }
 
         /// <summary>
@@ -150,6 +153,8 @@ namespace QualiPmsiSSR.Models
 
                 // The codes are stored as comma-separated text. Empty entries are skipped, so an
                 // empty column gives an empty list.
+                Imports.Clear();
+                Finess.Clear();
                 foreach (string s in reader["Import"].ToString().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     Imports.Add(int.Parse(s));
@@ -263,7 +268,7 @@ namespace QualiPmsiSSR.Models
             // Etablissements
             if (Finess.Count > 0)
             {
-                string f_codes = "FINESS in (" + Finess[0];
+                string f_codes = "Sejour.FINESS in (" + Finess[0];
                 for (int i = 1; i < Finess.Count; i++)
                 {
                     f_codes += "," + Finess[i];
@@ -323,7 +328,7 @@ namespace QualiPmsiSSR.Models
             while (reader.Read())
             {
                 int row = Imports.AddRow();
-                Imports.SetValue(row, ImportsCheckField, false);
+                Imports.SetValue(row, ImportsCheckField, filter.Imports.Contains(reader.GetInt32(0)));
                 // The import code is its timestamp, which is shown as a date in the time column.
                 Imports.SetValue(row, ImportsCodeField, reader.GetInt32(0));
                 Imports.SetValue(row, ImportsFilenameField, reader.GetString(1));
@@ -337,7 +342,7 @@ namespace QualiPmsiSSR.Models
             while (reader.Read())
             {
                 int row = Finess.AddRow();
-                Finess.SetValue(row, FinessCheckField, false);
+                Finess.SetValue(row, FinessCheckField, filter.Finess.Contains(reader.GetInt32(0)));
                 Finess.SetValue(row, FinessCodeField, reader.GetInt32(0));
                 // FINESS is stored as a number, so it is padded back to its 9 digits for display.
                 // For example, 10001234 is shown as "010001234".
@@ -345,6 +350,25 @@ namespace QualiPmsiSSR.Models
                 Finess.SetValue(row, FinessNbSejourField, reader.GetInt32(1));
             }
         }
+
+		/// <summary>
+		/// Les fichiers importés et les établissements cochés deviennent ceux du filtre.
+		/// </summary>
+		public void ReadChecks()
+		{
+			Filter.Imports = checkedCodes(Imports, ImportsCheckField, ImportsCodeField);
+			Filter.Finess = checkedCodes(Finess, FinessCheckField, FinessCodeField);
+		}
+
+		static List<int> checkedCodes(ListStore store, DataField<bool> checkField, DataField<int> codeField)
+		{
+			var codes = new List<int>();
+			for (int row = 0; row < store.RowCount; row++)
+			{
+				if (Convert.ToBoolean(store.GetValue(row, checkField.Index))) codes.Add(Convert.ToInt32(store.GetValue(row, codeField.Index)));
+			}
+			return codes;
+		}
 
 		/// <summary>
 		/// Sauvegarde les modifications du filtre.

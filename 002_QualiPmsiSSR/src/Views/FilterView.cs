@@ -105,6 +105,7 @@ namespace QualiPmsiSSR.Views
 		/// </summary>
 		private void enregistrer_Clicked (object sender, EventArgs e)
 		{
+			model.ReadChecks ();
 			// nVide stays true only when no row is checked, and that blocks saving.
 			bool nVide = true;
 			for (int row = 0; row < checkList.DataSource.RowCount; row++) {
