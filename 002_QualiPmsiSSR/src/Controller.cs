@@ -142,6 +142,16 @@ namespace QualiPmsiSSR
             }
         }
 
+        static internal void MainView_Export_Clicked(object sender, System.EventArgs e)
+        {
+            var sfd = new SaveFileDialog("Exporter au format RHS");
+
+            if (sfd.Run())
+            {
+                new ExportView(new ExportModel(instanceDAO, sfd.FileName)).Run(mainView);
+            }
+        }
+
         static internal void MainView_BaseOption_Clicked(object sender, System.EventArgs e)
         {
             var view = new OptionBaseView();

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using Selvira.SSR;
+using QualiPmsiSSR.Models;
 using System.ComponentModel;
 using Xwt;
 using Xwt.Drawing;
@@ -8,20 +10,21 @@ namespace QualiPmsiSSR.Views
 {
     public class ExportView : Dialog
     {
-        /// <summary>
-        /// labels[0] is never set here, so PackStart receives null.
-        /// </summary>
+        ExportModel model;
         Label[] labels = new Label[2];
         ProgressBar progressBar = new ProgressBar();
         BackgroundWorker worker = new BackgroundWorker();
 
-        public ExportView()
+        public ExportView(ExportModel model)
         {
+            this.model = model;
+
             ShowInTaskbar = false;
             Icon = Program.Icon;
             Title = "Exporter au format RHS";
             Resizable = false;
 
+            labels[0] = new Label(Path.GetFileName(model.Filepath));
             labels[1] = new Label("Création du fichier...");
             progressBar.Indeterminate = true;
             progressBar.MinHeight = 20;
@@ -43,12 +46,12 @@ namespace QualiPmsiSSR.Views
 
         void worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            // starting to store séjours
+            // starting to write séjours
             if (e.ProgressPercentage == 0)
             {
                 progressBar.Indeterminate = false;
                 progressBar.Fraction = 0.0;
-                labels[1].Text = "Ajout des RHS dans la base...";
+                labels[1].Text = "Écriture des RHS dans le fichier...";
             }
             // this is a notification of error in the worker
             else if (e.ProgressPercentage < 0)
@@ -56,13 +59,35 @@ namespace QualiPmsiSSR.Views
                 progressBar.Indeterminate = false;
                 labels[1].Text = (string)e.UserState;
             }
+            // this is an update for the progressBar
+            else if (e.ProgressPercentage > 0)
+            {
+                progressBar.Fraction = (double)e.ProgressPercentage / (double)model.Séjours.Count;
+            }
         }
 
-        /// <summary>
-        /// Empty, so the dialog only shows its initial state.
-        /// </summary>
         void backgroundWork(object sender, DoWorkEventArgs e)
         {
+            try
+            {
+                using (var writer = new StreamWriter(model.Filepath))
+                {
+                    worker.ReportProgress(0);
+
+                    // writing séjours
+                    int i = 0;
+                    foreach (var séjour in model.Séjours)
+                    {
+                        model.Write(writer, séjour.Key, séjour.Value);
+                        worker.ReportProgress(++i);
+                    }
+                }
+                worker.ReportProgress(-1, "Terminé.");
+            }
+            catch (Exception ex)
+            {
+                worker.ReportProgress(-1, ex.Message);
+            }
         }
     }
 }

@@ -130,6 +130,10 @@ namespace QualiPmsiSSR.Views
             menuFile.SubMenu.Items.Add(miImport);
             miImport.Clicked += Controller.MainView_Import_Clicked;
 
+            var miExport = new MenuItem("Exporter au format RHS");
+            menuFile.SubMenu.Items.Add(miExport);
+            miExport.Clicked += Controller.MainView_Export_Clicked;
+
             menuFile.SubMenu.Items.Add(new SeparatorMenuItem());
             var miQuit = new MenuItem("Quitter");
             miQuit.Clicked += Controller.MainView_CloseRequested;
