@@ -122,10 +122,7 @@ namespace QualiPmsiSSR.Models
         /// <returns>Copie du filtre.</returns>
         public Filter Clone()
         {
-            var clone = (Filter)this.MemberwiseClone();
-            clone.Finess = new List<int>(Finess);
-            clone.Imports = new List<int>(Imports);
-            return clone;
+            return (Filter)this.MemberwiseClone();
         }
 
         /// <summary>
