@@ -74,8 +74,8 @@ namespace Selvira.SSR
 		/// <param name="codeRetour"></param>
 		public Groupage(short codeRetour)
 		{
-			// A grouping that ended in a return code carries no GME; ToString then writes "20", an
-			// empty GME and the padded code.
+			// A grouping that ended in a return code carries no GME; ToString then writes "20", six
+			// blanks and the padded code.
 			CodeRetour = codeRetour;
         }
 
@@ -91,16 +91,17 @@ namespace Selvira.SSR
 		public override string ToString()
 		{
 			// A zero return code means grouping succeeded: the result is "20", the GME, "000" and
-			// a trailing space; otherwise the three-digit return code and "X" follow instead. The
-			// trailing space or "X" keeps the length fixed at 12 when GME holds six characters,
+			// a trailing space; otherwise the three-digit return code and "X" follow instead. The GME
+			// takes six characters, blank when there is none, so the length stays fixed at 12,
 			// matching the twelve blanks written when no grouping exists.
+			string gme = (GME ?? "").PadRight(6);
 			if (CodeRetour == 0)
 			{
-				return "20" + GME + "000 ";
+				return "20" + gme + "000 ";
 			}
 			else
 			{
-				return "20" + GME + CodeRetour.ToString().PadLeft(3, '0') + "X";
+				return "20" + gme + CodeRetour.ToString().PadLeft(3, '0') + "X";
 			}
 		}
 	}

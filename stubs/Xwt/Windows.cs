@@ -355,7 +355,7 @@ namespace Xwt
 		public bool Run(WindowFrame parent = null)
 		{
 			chooser.TransientFor = parent == null ? null : parent.GtkWindow;
-			bool accepted = chooser.Run() == (int)Gtk.ResponseType.Accept;
+			bool accepted = chooser.Run() == (int)Gtk.ResponseType.Accept && chooser.Filename != null;
 			if (accepted) FileName = chooser.Filename;
 			chooser.Destroy();
 			return accepted;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using QualiPmsiSSR.Models;
 using Selvira.SSR;
@@ -50,8 +51,9 @@ namespace QualiPmsiSSR.Tests
 		[Fact]
 		public void ToString_GivesTheConditionOfEachCriterion()
 		{
+			// 1004, begun before the period, is still running.
 			var filter = new Filter(dao) { DatePresent1 = new DateTime(2024, 3, 11), DatePresent2 = new DateTime(2024, 3, 12) };
-			Assert.Equal(new[] { 1001, 1003, 1005 }, stays(filter));
+			Assert.Equal(new[] { 1001, 1003, 1004, 1005 }, stays(filter));
 
 			filter = new Filter(dao) { DateEntree1 = new DateTime(2024, 4, 1), DateEntree2 = new DateTime(2024, 4, 7) };
 			Assert.Equal(new[] { 2001, 2002 }, stays(filter));
@@ -84,23 +86,37 @@ namespace QualiPmsiSSR.Tests
 			Controller.InstanceFilter.Load("rhs_a");
 			model.LoadStat();
 			Assert.Equal(0, model.RecetteNbGmeNiveau2);
+
+			// A filter that matches nothing shows zeros, not the figures of the previous one.
+			Controller.InstanceFilter = new Filter(dao) { Finess = { OtherFiness }, Imports = { importA } };
+			model.LoadStat();
+			Assert.Equal(new[] { 0, 0, 0, 0, 0, 0 }, new[] { model.FiltreNombreRhs, model.FiltreNbSejour, model.RecetteGmtDzf, model.RecetteNbGmeNiveau1, model.RecetteGmeSansGmtCorrespondant, model.RecetteTotalGmtFacture });
+			Assert.Equal(new[] { DateTime.MinValue, DateTime.MinValue }, new[] { model.FiltrePremierRhs, model.FiltreDernierRhs });
 		}
 
 		[Fact]
-		public void FilterModel_TicksTheFilterListsAndReadsTheTicksBack()
+		public void FilterView_TicksTheFilterListsAndReadsTheTicksBack()
 		{
-			var current = new Filter(dao) { Finess = { OtherFiness } };
+			Xwt.Application.Initialize();
+			var current = new Filter(dao) { Finess = { OtherFiness, TestBase.Finess } };
 			var model = new FilterModel(dao, current.Clone());
+			var view = new Views.FilterView(model);
+			var criteria = (Xwt.ListBox)typeof(Views.FilterView).GetField("checkList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
 			int finessRow = Enumerable.Range(0, model.Finess.RowCount).Single(r => (int)model.Finess.GetValue(r, model.FinessCodeField.Index) == OtherFiness);
 			int importRow = Enumerable.Range(0, model.Imports.RowCount).Single(r => (int)model.Imports.GetValue(r, model.ImportsCodeField.Index) == importA);
 			Assert.Equal(true, model.Finess.GetValue(finessRow, model.FinessCheckField.Index));
 
-			// As the editable tick boxes of the dialog write into the lists.
+			// As the editable tick boxes of the dialog write into the lists, then another
+			// criterion is shown and the establishments again.
+			criteria.SelectRow(4);
 			model.Imports.SetValue(importRow, model.ImportsCheckField.Index, true);
-			model.ReadChecks();
+			model.Finess.SetValue(finessRow, model.FinessCheckField.Index, false);
+			criteria.SelectRow(3);
+			criteria.SelectRow(4);
 
+			Assert.Equal(false, model.Finess.GetValue(finessRow, model.FinessCheckField.Index));
 			Assert.Equal(new[] { importA }, model.Filter.Imports);
-			Assert.Equal(new[] { OtherFiness }, model.Filter.Finess);
+			Assert.Equal(new[] { TestBase.Finess }, model.Filter.Finess);
 			Assert.Empty(current.Imports);
 		}
 

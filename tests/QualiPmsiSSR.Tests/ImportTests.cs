@@ -51,6 +51,29 @@ namespace QualiPmsiSSR.Tests
 		}
 
 		[Fact]
+		public void ExportThenImport_KeepsTheReturnCodeOfAGroupingWithoutGme()
+		{
+			var dao = TestBase.NewBase();
+			var week = TestBase.Week(10, "1111111", null, TestBase.Monday.AddDays(6));
+			week.Groupage = new Selvira.SSR.Groupage(4);
+			var stay = TestBase.Stay(3001, Selvira.SSR.Sexe.Féminin, Selvira.SSR.TypeHospitalisation.Complète, TestBase.Monday.AddDays(6), week);
+			TestBase.Import(dao, "rhs_c.txt", stay);
+			var path = TestBase.TempPath("export.txt");
+			var export = new ExportModel(dao, path);
+
+			using (var writer = new StreamWriter(path)) export.Write(writer, TestBase.Finess, 3001);
+
+			var line = File.ReadAllLines(path)[0];
+			Assert.Equal(week.ToString(stay), line);
+			Assert.Equal("20      004X", line.Substring(52, 12));
+			var copy = TestBase.NewBase();
+			var import = new ImportModel(copy, path);
+			Assert.True(import.LoadFile());
+			foreach (var pair in import.Séjours) import.Store(pair.Value);
+			Assert.Equal(4L, copy.ExecuteScalar("select CodeRetour from RHS"));
+		}
+
+		[Fact]
 		public void LoadFile_RefusesAFileThatIsNotRhs()
 		{
 			var path = TestBase.TempPath("notes.txt");

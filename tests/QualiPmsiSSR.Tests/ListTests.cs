@@ -90,7 +90,7 @@ namespace QualiPmsiSSR.Tests
 
 			var model = new SejourModel(dao, TestBase.Finess, 1001);
 			var ungrouped = new SejourModel(dao, TestBase.Finess, 1003).Séjour;
-			var palliative = new SejourModel(dao, TestBase.Finess, 1002).Séjour;
+			var palliative = new SejourModel(dao, TestBase.Finess, 1002);
 
 			Assert.Equal(new[] { 10, 11, 12 }, model.Séjour.RHS.Select(r => r.Semaine));
 			Assert.Equal(TypeHospitalisation.Complète, model.Séjour.TypeHospi);
@@ -100,11 +100,14 @@ namespace QualiPmsiSSR.Tests
 			Assert.Equal(57, model.Séjour.RHS[2].ActesCSARR[0].Ponderation());
 			Assert.Equal("DKRP001", model.Séjour.RHS[2].ActesCCAM[0].Code);
 			Assert.Equal(1102, model.Séjour.RHS[2].Groupage.GMT);
-			var gmt = model.GetInfosGMT(model.GME);
+			var gmt = model.GetInfosGMT(model.GMT);
 			Assert.Equal(new object[] { 1102, "Fractures du membre inférieur, niveau 1", 10, 30, 4200.0 }, new object[] { gmt.Code, gmt.Libellé, gmt.DébutZoneForfaitaire, gmt.FinZoneForfaitaire, gmt.TarifZoneForfaitaire });
 			Assert.Equal("Autres thérapies physiques", model.Cim10["Z501"]);
 			Assert.Null(ungrouped.RHS[0].Groupage);
-			Assert.True(palliative.RHS[0].LitSoinPalliatif);
+			Assert.True(palliative.Séjour.RHS[0].LitSoinPalliatif);
+			// GME 2301A1 has two GMT: the stay window shows the one its RHS is billed.
+			gmt = palliative.GetInfosGMT(palliative.Séjour.RHS[0].Groupage.GMT);
+			Assert.Equal(new object[] { 1302, "Soins palliatifs en lit identifié, niveau 1", 5400.0 }, new object[] { gmt.Code, gmt.Libellé, gmt.TarifZoneForfaitaire });
 			Assert.Equal("Hospitalisation partielle de jour", new SejourModel(dao, TestBase.Finess, 1005).GetTypeHospitalisation());
 		}
 

@@ -245,9 +245,10 @@ namespace QualiPmsiSSR.Models
             if (DatePresent1 != DateTime.MinValue)
             {
                 // Finds stays that overlap the period in any way: they start in it, end in it, or
-                // cover all of it. The three parts are wrapped in parentheses when joined, so the
-                // "or"s stay inside this condition.
-                conditions.Add(string.Format("(DateDebut between {0} and {1}) or (DateFin between {0} and {1}) or (DateDebut < {0} and DateFin > {1})", DataAccess.DateToInteger(DatePresent1), DataAccess.DateToInteger(DatePresent2)));
+                // cover all of it, a stay still running (DateFin 0) covering it up to its end. The
+                // three parts are wrapped in parentheses when joined, so the "or"s stay inside
+                // this condition.
+                conditions.Add(string.Format("(DateDebut between {0} and {1}) or (DateFin between {0} and {1}) or (DateDebut < {0} and (DateFin > {1} or DateFin = 0))", DataAccess.DateToInteger(DatePresent1), DataAccess.DateToInteger(DatePresent2)));
             }
 
             // Période d'admission

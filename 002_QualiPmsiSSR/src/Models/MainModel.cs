@@ -184,18 +184,15 @@ namespace QualiPmsiSSR.Models
 
         /// <summary>
         /// Fills the Filtre and Recette fields under Controller.InstanceFilter. When the filter
-        /// matches no record it returns right after the count, and every other field keeps the
-        /// value of the previous load.
+        /// matches no record every count is 0 and the period is empty, as for stays with no exit
+        /// date.
         /// </summary>
         void loadStatFiltre()
         {
             var reader = dao.ExecuteReader("select count(*),max(DateSortie) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter);
             reader.Read();
             FiltreNombreRhs = reader.GetInt32(0);
-            if (FiltreNombreRhs == 0)
-                return;
-
-            FiltreDernierRhs = DataAccess.DateFromInteger(reader.GetInt32(1));
+            FiltreDernierRhs = DataAccess.DateFromInteger(Convert.ToInt32(reader[1] as long? ?? 0));
             FiltreNbSejour = Convert.ToInt32(dao.ExecuteScalar("select count(distinct NumSejour) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter));
             // As in LoadStat, only DateSortie > 0 is kept, so a zero date is not taken as the
             // first record.

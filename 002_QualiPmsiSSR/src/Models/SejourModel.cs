@@ -145,9 +145,9 @@ namespace QualiPmsiSSR.Models
 
 				r.Semaine = reader.GetInt32(1);
 				r.Annee = reader.GetInt32(2);
-				// Grouping is created only when the RHS has a GME, so Groupage stays null for RHS
-				// that have not been grouped.
-				if (!string.IsNullOrEmpty(reader.GetString(3)))
+				// Grouping is created only when the RHS has a GME or a return code, so Groupage stays
+				// null for RHS that have not been grouped.
+				if (!string.IsNullOrEmpty(reader.GetString(3)) || reader.GetInt16(4) != 0)
 				{
 					r.Groupage = new Groupage();
 					r.Groupage.GME = reader.GetString(3);
@@ -200,13 +200,12 @@ namespace QualiPmsiSSR.Models
 		/// Récupère les informations à propos d'un groupe médico-tarifaire.
 		/// </summary>
 		/// <returns>Informations sur le GMT.</returns>
-		/// <param name="gme">Code GME.</param>
-		public InfosGMT GetInfosGMT(string gme)
+		/// <param name="gmt">Code GMT.</param>
+		public InfosGMT GetInfosGMT(int gmt)
 		{
 			InfosGMT infos = new InfosGMT();
-			// The table name is the {0}.{1} placeholder, which is never formatted here, so the SQL
-			// text is sent as written.
-			DbDataReader reader = dao.ExecuteReader("select Code,Libelle,DZF,FZF,TZB,SZB,TZF,SZH from {0}.{1} where GME=?", new object[] { gme });
+			// DataAccess fills the {0}.{1} placeholder with the reference base and its GMT table.
+			DbDataReader reader = dao.ExecuteReader("select Code,Libelle,DZF,FZF,TZB,SZB,TZF,SZH from {0}.{1} where Code=?", new object[] { gmt });
 
 			if (reader.Read())
 			{

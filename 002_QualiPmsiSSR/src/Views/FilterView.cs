@@ -135,7 +135,8 @@ namespace QualiPmsiSSR.Views
 					}
 				}
 			}
-			if (nVide) {
+			// Ticked rows that hold no date, file or establishment give no condition either.
+			if (nVide || model.Filter.ToString () == "()") {
 				MessageDialogXP.ShowWarning("Vous devez filtrer les séjours sur au moins un paramètre");
 			} else {
 				// A blank name is replaced by the one the filter generates itself.
@@ -296,6 +297,8 @@ namespace QualiPmsiSSR.Views
 		/// </summary>
 		private void checkList_SelectionChanged(object sender, EventArgs e)
 		{
+			// The list panels are ticked again from the filter, so the ticks go to it first.
+			model.ReadChecks ();
 			filtreFrame.Clear ();
 			// The cases follow the row order added in initialize(); keep the two in step.
 			switch (((ListBox)sender).SelectedRow) {

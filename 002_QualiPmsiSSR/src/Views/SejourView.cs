@@ -629,7 +629,7 @@ namespace QualiPmsiSSR.Views
 			}
 			// An RHS imported ungrouped has no grouping: no GME, GMT 0 and no return code.
 			Groupage groupage = rhs.Groupage ?? new Groupage ();
-			Models.InfosGMT infosGMT = model.GetInfosGMT (groupage.GME);
+			Models.InfosGMT infosGMT = model.GetInfosGMT (groupage.GMT);
 			// The GMT code is padded to four digits, so 12 is shown as "0012".
 			labels [3].Markup += groupage.GME + "            GMT facturé :  " + infosGMT.Code.ToString ().PadLeft (4, '0') + "</b>";
 			if (groupage.CodeRetour != 0) {
