@@ -112,6 +112,27 @@ namespace QualiPmsiSSR.Tests
 		}
 
 		[Fact]
+		public void SejourView_ShowsTheReturnCodeAndGmtOfEachRhsItMovesTo()
+		{
+			Application.Initialize();
+			var dao = TestBase.NewBase();
+			var failed = TestBase.Week(10, "1100000", null);
+			failed.Groupage = new Groupage(4);
+			TestBase.Import(dao, "rhs_d.txt", TestBase.Stay(3003, Sexe.Féminin, TypeHospitalisation.PartielleJour, TestBase.Monday.AddDays(8),
+				failed, TestBase.Week(11, "0110000", "0801H1", TestBase.Monday.AddDays(8))));
+			var view = new Views.SejourView(new SejourModel(dao, TestBase.Finess, 3003));
+			var labels = (Label[])typeof(Views.SejourView).GetField("labels", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+			Func<string[]> shown = () => new[] { labels[11].Text, labels[4].Text, labels[13].Text };
+
+			view.SelectRHS(2024, 10);
+			Assert.Equal(new[] { "Code retour: 4 - Morbidité principale absente ou incorrecte", "", "" }, shown());
+			view.SelectRHS(2024, 11);
+			Assert.Equal(new[] { "", "Fractures du membre inférieur, hospitalisation partielle", "Tarif zone forfaitaire :  200,00 €" }, shown());
+			view.SelectRHS(2024, 10);
+			Assert.Equal(new[] { "Code retour: 4 - Morbidité principale absente ou incorrecte", "", "" }, shown());
+		}
+
+		[Fact]
 		public void CopyToClipboard_PutsTabSeparatedRowsUnderTheColumnNames()
 		{
 			Xwt.Application.Initialize();

@@ -632,12 +632,17 @@ namespace QualiPmsiSSR.Views
 			Models.InfosGMT infosGMT = model.GetInfosGMT (groupage.GMT);
 			// The GMT code is padded to four digits, so 12 is shown as "0012".
 			labels [3].Markup += groupage.GME + "            GMT facturé :  " + infosGMT.Code.ToString ().PadLeft (4, '0') + "</b>";
+			// labels[11] shows a non-zero return code and is emptied for a return code of 0.
 			if (groupage.CodeRetour != 0) {
-				// labels[11] is written only when the return code is non-zero.
 				labels [11].Text = "Code retour: " + groupage.CodeRetour.ToString () + " - " + model.GetLibCodeRetour (groupage.CodeRetour);
+			} else {
+				labels [11].Text = "";
 			}
-			// A GMT code of 0 skips the label, zone and tariff lines entirely.
-			if (infosGMT.Code != 0) {
+			// A GMT code of 0 empties the label, zone and tariff lines.
+			if (infosGMT.Code == 0) {
+				labels [4].TooltipText = null;
+				labels [4].Text = labels [12].Text = labels [13].Text = labels [14].Text = labels [15].Text = labels [16].Text = "";
+			} else {
 				// Long labels are cut to the first 90 characters, an ellipsis and the last 9,
 				// which is 100 characters in all. The full text goes into the tooltip.
 				if (infosGMT.Libellé.Length > 100) {
