@@ -73,6 +73,13 @@ namespace Xwt
 			Outer.VisibleWindow = false;
 			Outer.AddEvents((int)(Gdk.EventMask.EnterNotifyMask | Gdk.EventMask.LeaveNotifyMask | Gdk.EventMask.ButtonPressMask));
 			Outer.Add(alignment);
+			// MinWidth and MinHeight are a minimum: a widget whose content is larger keeps its size.
+			alignment.SizeRequested += (o, args) => {
+				var requisition = args.Requisition;
+				requisition.Width = Math.Max(requisition.Width, (int)(minWidth + margin.Left + margin.Right));
+				requisition.Height = Math.Max(requisition.Height, (int)(minHeight + margin.Top + margin.Bottom));
+				args.Requisition = requisition;
+			};
 			Native = native;
 			Outer.ShowAll();
 			// Crossings into and out of a child's own window are not the pointer entering or
@@ -102,7 +109,6 @@ namespace Xwt
 				native.Show();
 				native.FocusInEvent += (o, args) => { if (GotFocus != null) GotFocus(this, EventArgs.Empty); };
 				native.FocusOutEvent += (o, args) => { if (LostFocus != null) LostFocus(this, EventArgs.Empty); };
-				applySize();
 			}
 		}
 
@@ -212,7 +218,7 @@ namespace Xwt
 
 		void applySize()
 		{
-			native.SetSizeRequest((int)minWidth, (int)minHeight);
+			alignment.QueueResize();
 		}
 
 		public double Margin
