@@ -87,18 +87,20 @@ namespace QualiPmsiSSR
                 if (File.Exists(path))
                 {
                     //  connexion à la base de données
-                    DbConnection con = new SQLiteConnection("Data Source='" + path + "';Journal Mode=OFF;Synchronous=OFF");
-                    con.Open();
+                    using (DbConnection con = new SQLiteConnection("Data Source='" + path + "';Journal Mode=OFF;Synchronous=OFF"))
+                    {
+                        con.Open();
 
-                    var cmd = con.CreateCommand();
-                    cmd.CommandText = "select Valeur from Option where Cle='Version'";
-                    int version = Convert.ToInt32(cmd.ExecuteScalar());
+                        var cmd = con.CreateCommand();
+                        cmd.CommandText = "select Valeur from Option where Cle='Version'";
+                        int version = Convert.ToInt32(cmd.ExecuteScalar());
 
-                    // Check version
-                    con.Close();
-                    // Accepts versions 1 to VERSION; a missing row converts to 0 and is rejected,
-                    // and any exception also yields false.
-                    if (version > 0 && version <= DataAccess.VERSION) return true;
+                        // Check version
+                        con.Close();
+                        // Accepts versions 1 to VERSION; a missing row converts to 0 and is rejected,
+                        // and any exception also yields false.
+                        if (version > 0 && version <= DataAccess.VERSION) return true;
+                    }
                 }
             }
             catch (System.Exception)

@@ -8,7 +8,7 @@ namespace QualiPmsiSSR
     static class Program
     {
         static public Image Icon;
-        static public string Directory = "";
+        static public string Directory = AppDomain.CurrentDomain.BaseDirectory;
 
         [STAThread]
         static void Main(string[] args)
@@ -21,7 +21,7 @@ namespace QualiPmsiSSR
 
             // Loaded after Application.Initialize, which the toolkit needs before images can be
             // created.
-            Icon = Image.FromFile(System.IO.Path.Combine("icons", "LogoSelvira.png"));
+            Icon = Image.FromFile(System.IO.Path.Combine(Directory, "icons", "LogoSelvira.png"));
 
             Controller.Start();
             Application.Run();

@@ -199,11 +199,18 @@ namespace Xwt
 	}
 
 	/// <summary>
-	/// A tick box; when editable, a click writes the toggled value back into the store.
+	/// A tick box; when editable, a click writes the toggled value back into the store, then
+	/// raises Toggled.
 	/// </summary>
 	public class CheckBoxCellView : CellView
 	{
 		public bool Editable;
+		public event EventHandler Toggled;
+
+		internal void OnToggled()
+		{
+			if (Toggled != null) Toggled(this, EventArgs.Empty);
+		}
 
 		public CheckBoxCellView(DataField<bool> field) : base(field) { }
 	}
@@ -291,8 +298,9 @@ namespace Xwt
 				toggle.Activatable = checkBox != null && checkBox.Editable;
 				toggle.Toggled += (o, args) => {
 					Gtk.TreeIter iter;
-					if (Tree.Model.GetIterFromString(out iter, args.Path))
-						SetCellValue(iter, field.Index, !Convert.ToBoolean(GetCellValue(iter, field.Index)));
+					if (!Tree.Model.GetIterFromString(out iter, args.Path)) return;
+					SetCellValue(iter, field.Index, !Convert.ToBoolean(GetCellValue(iter, field.Index)));
+					if (checkBox != null) checkBox.OnToggled();
 				};
 				column.PackStart(toggle, false);
 				column.SetCellDataFunc(toggle, (Gtk.TreeCellDataFunc)((c, cell, model, iter) => ((Gtk.CellRendererToggle)cell).Active = Convert.ToBoolean(GetCellValue(iter, field.Index))));

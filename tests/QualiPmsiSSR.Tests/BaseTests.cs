@@ -35,6 +35,11 @@ namespace QualiPmsiSSR.Tests
 			var name = TestBase.TempPath("version") + Controller.FILE_EXTENSION;
 			Assert.True(Controller.CreateDatabase(name));
 			Assert.True(Controller.OpenDatabase(name));
+			// Opened from the shell, the program runs in another folder than its own.
+			var folder = Environment.CurrentDirectory;
+			Environment.CurrentDirectory = Path.GetDirectoryName(TestBase.TempPath("ailleurs"));
+			try { Assert.True(Controller.OpenDatabase(name)); }
+			finally { Environment.CurrentDirectory = folder; }
 			new DataAccess(name).Execute("update Option set Valeur=? where Cle='Version'", DataAccess.VERSION + 1);
 			Assert.False(Controller.OpenDatabase(name));
 		}

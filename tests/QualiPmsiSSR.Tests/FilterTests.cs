@@ -92,6 +92,10 @@ namespace QualiPmsiSSR.Tests
 			model.LoadStat();
 			Assert.Equal(new[] { 0, 0, 0, 0, 0, 0 }, new[] { model.FiltreNombreRhs, model.FiltreNbSejour, model.RecetteGmtDzf, model.RecetteNbGmeNiveau1, model.RecetteGmeSansGmtCorrespondant, model.RecetteTotalGmtFacture });
 			Assert.Equal(new[] { DateTime.MinValue, DateTime.MinValue }, new[] { model.FiltrePremierRhs, model.FiltreDernierRhs });
+
+			// A filter without any condition, as on a base that has none yet, keeps every stay.
+			Controller.InstanceFilter = new Filter(dao);
+			Assert.Equal(7, model.GetSejours().RowCount);
 		}
 
 		[Fact]

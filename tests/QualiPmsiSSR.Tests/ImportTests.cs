@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
 using QualiPmsiSSR.Models;
 using Xunit;
 
@@ -74,6 +78,27 @@ namespace QualiPmsiSSR.Tests
 		}
 
 		[Fact]
+		public void ImportView_ShowsTheErrorOfAnImportThatFails()
+		{
+			Xwt.Application.Initialize();
+			// The file chosen is gone when the import starts.
+			var view = new Views.ImportView(new ImportModel(TestBase.NewBase(), TestBase.TempPath("parti.txt")));
+			var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+			var worker = (BackgroundWorker)typeof(Views.ImportView).GetField("worker", flags).GetValue(view);
+			var labels = (Xwt.Label[])typeof(Views.ImportView).GetField("labels", flags).GetValue(view);
+
+			worker.RunWorkerAsync();
+
+			var end = DateTime.Now.AddSeconds(10);
+			while (labels[1].Text == "Chargement du fichier..." && DateTime.Now < end)
+			{
+				while (Gtk.Application.EventsPending()) Gtk.Application.RunIteration();
+				Thread.Sleep(20);
+			}
+			Assert.Contains("parti.txt", labels[1].Text);
+		}
+
+		[Fact]
 		public void LoadFile_RefusesAFileThatIsNotRhs()
 		{
 			var path = TestBase.TempPath("notes.txt");
@@ -99,6 +124,27 @@ namespace QualiPmsiSSR.Tests
 			var complete = model.GetTypeHospiStats(1);
 			Assert.Equal(new[] { 2, 3, 9780, 2, 9600, 5, 31 }, new[] { complete.NbPatient, complete.NbSejour, complete.TarifSejour, complete.NbSejourFini, complete.TarifSejourFini, complete.NbRHS, complete.NbJour });
 			Assert.Equal(0, model.GetTypeHospiStats(3).NbPatient);
+		}
+
+		[Fact]
+		public void Summary_KeepsApartTheStaysOfTwoEstablishmentsSharingANumber()
+		{
+			const int other = 987654321;
+			var dao = TestBase.SampleBase();
+			var copies = TestBase.SampleStays().Where(s => s.Numero == 1001 || s.Numero == 1003).ToArray();
+			foreach (var stay in copies) stay.FinessEtab = other;
+			TestBase.Import(dao, "rhs_b.txt", copies);
+			var model = new MainModel(dao);
+
+			// The other establishment alone: its own stay 1001 is billed, not the first one's.
+			Controller.InstanceFilter = new Filter(dao) { Finess = { other } };
+			model.LoadStat();
+			Assert.Equal(new[] { 2, 1, 4200, 1, 4200 }, new[] { model.FiltreNbSejour, model.RecetteTotalGmtFacture, model.RecetteTarifTotalGmt, model.RecetteNbGmeNiveau1, model.RecetteTarifGmeNiveau1 });
+
+			// Both: seven stays, each stay 1001 in the flat zone with its own 19 days.
+			Controller.InstanceFilter = new Filter(dao) { Finess = { TestBase.Finess, other } };
+			model.LoadStat();
+			Assert.Equal(new[] { 7, 2, 5, 14620, 0 }, new[] { model.FiltreNbSejour, model.RecetteGmeSansGmtCorrespondant, model.RecetteGmtDzf, model.RecetteTarifDzf, model.RecetteGmtDzh });
 		}
 
 		[Fact]

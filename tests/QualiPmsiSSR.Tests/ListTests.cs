@@ -109,6 +109,9 @@ namespace QualiPmsiSSR.Tests
 			gmt = palliative.GetInfosGMT(palliative.Séjour.RHS[0].Groupage.GMT);
 			Assert.Equal(new object[] { 1302, "Soins palliatifs en lit identifié, niveau 1", 5400.0 }, new object[] { gmt.Code, gmt.Libellé, gmt.TarifZoneForfaitaire });
 			Assert.Equal("Hospitalisation partielle de jour", new SejourModel(dao, TestBase.Finess, 1005).GetTypeHospitalisation());
+			// A CCAM act stored without documentation extension.
+			dao.Execute("update ActeCCAM set ExtDoc=''");
+			Assert.Equal(' ', new SejourModel(dao, TestBase.Finess, 1001).Séjour.RHS[0].ActesCCAM[0].ExtDoc);
 		}
 
 		[Fact]

@@ -122,7 +122,10 @@ namespace QualiPmsiSSR.Models
         /// <returns>Copie du filtre.</returns>
         public Filter Clone()
         {
-            return (Filter)this.MemberwiseClone();
+            var copy = (Filter)this.MemberwiseClone();
+            copy.Finess = new List<int>(Finess);
+            copy.Imports = new List<int>(Imports);
+            return copy;
         }
 
         /// <summary>
@@ -166,6 +169,7 @@ namespace QualiPmsiSSR.Models
                 // name keeps the previous current filter.
                 dao.Execute ("update Option set Valeur=? where Cle='Filtre'", new object[] { Name });
             }
+            reader.Close();
         }
 
 		/// <summary>
@@ -229,6 +233,7 @@ namespace QualiPmsiSSR.Models
             {
                 filters.Add(reader.GetString(0));
             }
+            reader.Close();
 
             return filters.ToArray();
         }
@@ -292,6 +297,8 @@ namespace QualiPmsiSSR.Models
                 conditions.Add("Sexe=" + Sexe);
             }
 
+            // With no condition every stay is kept.
+            if (conditions.Count == 0) return "1=1";
             return "(" + string.Join(") and (", conditions) + ")";
         }
     }
@@ -333,6 +340,7 @@ namespace QualiPmsiSSR.Models
                 Imports.SetValue(row, ImportsTimeField, DataAccess.DateFromUnixTimestamp(reader.GetInt32(0)).ToString());
                 Imports.SetValue(row, ImportsSizeField, reader.GetInt32(2));
             }
+            reader.Close();
 
             // Liste des établissements
             reader = dao.ExecuteReader("select FINESS,count(*) from Sejour group by FINESS");
@@ -347,6 +355,7 @@ namespace QualiPmsiSSR.Models
                 Finess.SetValue(row, FinessNumField, Convert.ToString(reader.GetValue(0)).PadLeft(9, '0'));
                 Finess.SetValue(row, FinessNbSejourField, reader.GetInt32(1));
             }
+            reader.Close();
         }
 
 		/// <summary>

@@ -95,6 +95,7 @@ namespace QualiPmsiSSR.Models
 				//on simule une List d'int comme SetGMTsoinPalliatif prend 2 params
 				var listGmt = new List<int>();
 				while (reader.Read()) listGmt.Add(reader.GetInt32(0)); 
+				reader.Close();
 
 				// One code sets GMT directly. Two codes go to SetGMTsoinPalliatif to choose
 				// between them. With none or more than two, GMT keeps its value.
@@ -106,6 +107,7 @@ namespace QualiPmsiSSR.Models
 					reader = dao.ExecuteReader("select TZB,TZF from {0}.{1} where Code=?", rhs.Groupage.GMT);
 					// Partial stays are priced week by week from each week's own GMT.
 					if (reader.Read()) séjour.CalculTarifHospiPartielle(rhs, reader.GetDouble(0), reader.GetDouble(1));
+					reader.Close();
 				}
 			}
 
@@ -116,6 +118,7 @@ namespace QualiPmsiSSR.Models
 				var reader = dao.ExecuteReader("select DZF,FZF,TZB,TZF,SZB,SZH from {0}.{1} where Code=?", séjour.RHS[0].Groupage.GMT);
 				if (reader.Read()) séjour.CalculTarifHospiComplète(reader.GetInt32(0), reader.GetInt32(1), reader.GetDouble(2),
 				                                                   reader.GetDouble(3), reader.GetDouble(4), reader.GetDouble(5));
+				reader.Close();
 			}
 
 			insertOrUpdateSéjour(séjour, filter.Imports[0]);

@@ -129,6 +129,7 @@ namespace QualiPmsiSSR.Models
             {
                 BaseFiness.Add(reader.GetInt32(0));
             }
+            reader.Close();
 
             // The maximum needs no guard against a zero DateSortie, since any real date is larger
             // than zero.
@@ -136,6 +137,7 @@ namespace QualiPmsiSSR.Models
             reader.Read();
             BaseNbRhs = reader.GetInt32(0);
             BaseDernierRhs = DataAccess.DateFromInteger(reader.GetInt32(1));
+            reader.Close();
 
             // The minimum is taken only over DateSortie > 0, so that a zero date cannot become the
             // first record date. With no exit date at all it is null, read as 0.
@@ -167,6 +169,7 @@ namespace QualiPmsiSSR.Models
             reader.Read();
             res.NbSejour = reader.GetInt32(0);
             res.TarifSejour = Convert.ToInt32(reader[1]);
+            reader.Close();
 
             // Only stays with a non-zero end date count as finished. The sum is empty when none
             // match, hence the DBNull check below.
@@ -174,6 +177,7 @@ namespace QualiPmsiSSR.Models
             reader.Read();
             res.NbSejourFini = reader.GetInt32(0);
             res.TarifSejourFini = reader[1] == DBNull.Value ? 0 : Convert.ToInt32(reader[1]);
+            reader.Close();
 
             res.NbRHS = Convert.ToInt32(dao.ExecuteScalar("select count(*) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + " and TypeHospi=?",typeHospi));
 
@@ -193,24 +197,27 @@ namespace QualiPmsiSSR.Models
             reader.Read();
             FiltreNombreRhs = reader.GetInt32(0);
             FiltreDernierRhs = DataAccess.DateFromInteger(Convert.ToInt32(reader[1] as long? ?? 0));
-            FiltreNbSejour = Convert.ToInt32(dao.ExecuteScalar("select count(distinct NumSejour) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter));
+            reader.Close();
+            // A stay is known by its establishment and its number.
+            FiltreNbSejour = Convert.ToInt32(dao.ExecuteScalar("select count(*) from (select distinct RHS.FINESS,NumSejour from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + ")"));
             // As in LoadStat, only DateSortie > 0 is kept, so a zero date is not taken as the
             // first record.
             FiltrePremierRhs = DataAccess.DateFromInteger(Convert.ToInt32(dao.ExecuteScalar("select min(DateSortie) from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where DateSortie > 0 and " + Controller.InstanceFilter) as long? ?? 0));
 
-            RecetteGmeSansGmtCorrespondant = Convert.ToInt32(dao.ExecuteScalar("select count(distinct Sejour.Numero) from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour where Sejour.GMT=0 and " + Controller.InstanceFilter));
+            RecetteGmeSansGmtCorrespondant = Convert.ToInt32(dao.ExecuteScalar("select count(*) from (select distinct Sejour.FINESS,Sejour.Numero from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour where Sejour.GMT=0 and " + Controller.InstanceFilter + ")"));
 
             // GMT = 0 stays are counted separately above as a GME with no matching GMT. The total
             // below covers only stays that have a GMT.
-            reader = dao.ExecuteReader("select count(*),sum(Tarif) from Sejour where GMT != 0 and Numero in (select NumSejour from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + ")");
+            reader = dao.ExecuteReader("select count(*),sum(Tarif) from Sejour where GMT != 0 and (FINESS,Numero) in (select RHS.FINESS,NumSejour from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + ")");
             reader.Read();
 
             RecetteTotalGmtFacture = reader.GetInt32(0);
             RecetteTarifTotalGmt = reader[1] == DBNull.Value ? 0 : Convert.ToInt32(reader[1]);
+            reader.Close();
 
             // Groups on the GME text from its sixth character on. Only the groups "0", "1" and "2"
             // are kept and any other suffix is ignored. A group absent from the result shows 0.
-            reader = dao.ExecuteReader("select substr(GME,6), count(*), sum(Tarif) from Sejour where GMT != 0 and Numero in (select NumSejour from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + ") group by substr(GME,6)");
+            reader = dao.ExecuteReader("select substr(GME,6), count(*), sum(Tarif) from Sejour where GMT != 0 and (FINESS,Numero) in (select RHS.FINESS,NumSejour from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + ") group by substr(GME,6)");
             RecetteNbGmeZeroJour = RcetteTarifGmeZeroJour = RecetteNbGmeNiveau1 = RecetteTarifGmeNiveau1 = RecetteNbGmeNiveau2 = RecetteTarifGmeNiveau2 = 0;
 
             while (reader.Read())
@@ -231,6 +238,7 @@ namespace QualiPmsiSSR.Models
                         break;
                 }
             }
+            reader.Close();
 
             // Sums the present days per stay and compares them with the day range DZF to FZF of
             // its GMT. A stay whose FZF is 0 counts here whatever its day total. Example: DZF 10
@@ -240,30 +248,34 @@ namespace QualiPmsiSSR.Models
             reader = dao.ExecuteReader("select count(*), sum(Tarif) from (select Numero, Sejour.GMT, A.GME, sum(RHS.NbJourPresent) as nbJour, A.DZF, A.FZF, Tarif" +
 									   " from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour left outer join {0}.{1} A on Sejour.GMT=A.Code " +
 									   " where " + Controller.InstanceFilter +
-									   " group by Numero,Sejour.GMT,A.DZF, A.FZF, Tarif) where (nbJour between DZF and FZF) or (FZF = 0)");
+									   " group by Sejour.FINESS,Numero,Sejour.GMT,A.DZF, A.FZF, Tarif) where (nbJour between DZF and FZF) or (FZF = 0)");
             reader.Read();
             RecetteGmtDzf = reader.GetInt32(0);
             RecetteTarifDzf = reader[1] == DBNull.Value ? 0 : Convert.ToInt32(reader[1]);
+            reader.Close();
 
             // Stays above the upper bound. FZF <> 0 keeps out the open-ended stays already counted
             // in the previous query.
             reader = dao.ExecuteReader("select count(*), sum(Tarif) from (select Numero, Sejour.GMT, A.GME, sum(RHS.NbJourPresent) as nbJour, A.DZF, A.FZF, Tarif" +
 									   " from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour left outer join {0}.{1} A on Sejour.GMT=A.Code " +
 									   " where " + Controller.InstanceFilter +
-									   " group by Numero,Sejour.GMT,A.DZF, A.FZF, Tarif) where nbJour > FZF and FZF <> 0");
+									   " group by Sejour.FINESS,Numero,Sejour.GMT,A.DZF, A.FZF, Tarif) where nbJour > FZF and FZF <> 0");
             reader.Read();
             RecetteGmtDzh = reader.GetInt32(0);
             RecetteTarifDzh = reader[1] == DBNull.Value ? 0 : Convert.ToInt32(reader[1]);
+            reader.Close();
 
-            // Stays below the lower bound. Together with the two queries above, each stay with a
+            // Stays below the lower bound. FZF <> 0 keeps out, as above, the open-ended stays
+            // counted in the first query. Together with the two queries above, each stay with a
             // known range is counted in exactly one of the three.
             reader = dao.ExecuteReader("select count(*), sum(Tarif) from (select Numero, Sejour.GMT, A.GME, sum(RHS.NbJourPresent) as nbJour, A.DZF, A.FZF, Tarif" +
 									   " from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour left outer join {0}.{1} A on Sejour.GMT=A.Code " +
 									   " where " + Controller.InstanceFilter +
-									   " group by Numero,Sejour.GMT,A.DZF, A.FZF, Tarif) where nbJour < DZF");
+									   " group by Sejour.FINESS,Numero,Sejour.GMT,A.DZF, A.FZF, Tarif) where nbJour < DZF and FZF <> 0");
             reader.Read();
             RecetteGmtDzb = reader.GetInt32(0);
             RecetteTarifDzb = reader[1] == DBNull.Value ? 0 : Convert.ToInt32(reader[1]);
+            reader.Close();
 
         }
 
@@ -331,6 +343,7 @@ namespace QualiPmsiSSR.Models
                 store.SetValue(row, ColumnSejourType, getLibHospi(reader.GetInt32(14)));
           
             }
+            reader.Close();
 
             return store;
         }
@@ -430,6 +443,7 @@ namespace QualiPmsiSSR.Models
                 // 1.
                 store.SetValue(row, ColumnPatientProjetTherap, reader.GetInt32(11) == 1);
             }
+            reader.Close();
 
             return store;
         }
@@ -586,6 +600,7 @@ namespace QualiPmsiSSR.Models
                 store.SetValue(row, ColumnRhsMMP, reader.GetString(15));
                 store.SetValue(row, ColumnRhsAE, reader.GetString(17));
             }
+            reader.Close();
             return store;
         }
     }

@@ -53,6 +53,7 @@ namespace QualiPmsiSSR.Models
 				for (int i = 0; i < reader.FieldCount; i++)
 					ls.SetValue(row, Columns[i], Convert.ToString(reader[i]));
 			}
+			reader.Close();
 			return ls;
 		}
     }

@@ -119,6 +119,7 @@ namespace QualiPmsiSSR.Models
                     Séjour.TypeHospi = TypeHospitalisation.Séance;
                     break;
             }
+            reader.Close();
 
             Séjour.RHS = SelectRHS(finess, numero);
         }
@@ -192,6 +193,7 @@ namespace QualiPmsiSSR.Models
 
 				rhs.Add(r);
 			}
+			reader.Close();
 
 			return rhs;
 		}
@@ -218,6 +220,7 @@ namespace QualiPmsiSSR.Models
 				infos.TarifZoneForfaitaire = reader.GetDouble(6);
 				infos.SupplémentZoneHaute = reader.GetDouble(7);
 			}
+			reader.Close();
 
 			return infos;
 		}
@@ -235,6 +238,7 @@ namespace QualiPmsiSSR.Models
 			{
 				diags.Add(reader.GetString(0));
 			}
+			reader.Close();
 
 			return diags;
 		}
@@ -276,6 +280,7 @@ namespace QualiPmsiSSR.Models
 
 				actes.Add(acte);
 			}
+			reader.Close();
 
 			return actes;
 		}
@@ -298,10 +303,11 @@ namespace QualiPmsiSSR.Models
 				acte.Phase = reader.GetByte(2);
 				acte.DateRealisation = DataAccess.DateFromInteger(reader.GetInt32(3));
 				acte.NbRealisation = reader.GetInt32(4);
-				acte.ExtDoc = reader.GetString(5)[0];
+				acte.ExtDoc = reader.GetString(5).PadRight(1, ' ')[0];
 
 				actes.Add(acte);
 			}
+			reader.Close();
 
 			return actes;
 		}

@@ -54,7 +54,7 @@ namespace QualiPmsiSSR.Views
 			checkCell.Editable =  true;
 			checkCell.Name = "check";
 			TextCellView nameCell = new TextCellView (checkColumn);
-			checkCell.Name = "name";
+			nameCell.Name = "name";
 			checkList.Views.Add (checkCell);
 			checkList.Views.Add (nameCell);
 			int row = checkSource.AddRow ();
@@ -136,7 +136,7 @@ namespace QualiPmsiSSR.Views
 				}
 			}
 			// Ticked rows that hold no date, file or establishment give no condition either.
-			if (nVide || model.Filter.ToString () == "()") {
+			if (nVide || model.Filter.ToString () == "1=1") {
 				MessageDialogXP.ShowWarning("Vous devez filtrer les séjours sur au moins un paramètre");
 			} else {
 				// A blank name is replaced by the one the filter generates itself.
@@ -236,7 +236,8 @@ namespace QualiPmsiSSR.Views
 				model.Filter.DateSortie2 = calendar2.Date;
 				break;
 			}
-			// Changing a date ticks the matching row so the period is kept on save.
+			// Changing a date, or ticking a file or an establishment, ticks the matching row so the
+			// criterion is kept on save.
 			for (int i = 0; i < checkList.DataSource.RowCount; i++) {
 				if (checkList.DataSource.GetValue (i, 1).ToString () == filtreFrame.Label) {
 					checkList.DataSource.SetValue (i, 0, true);
@@ -255,6 +256,7 @@ namespace QualiPmsiSSR.Views
 			listView.GridLinesVisible = GridLines.Horizontal;
 			CheckBoxCellView viewChecked = new CheckBoxCellView (model.ImportsCheckField);
 			viewChecked.Editable = true;
+			viewChecked.Toggled += calendar_ValueChanged;
 			listView.Columns.Add ("", viewChecked);
 			listView.Columns.Add ("Nom du fichier", model.ImportsFilenameField);
 			listView.Columns.Add ("Date et heure", model.ImportsTimeField);
@@ -279,6 +281,7 @@ namespace QualiPmsiSSR.Views
 			listView.GridLinesVisible = GridLines.Horizontal;
 			CheckBoxCellView viewChecked = new CheckBoxCellView (model.FinessCheckField);
 			viewChecked.Editable = true;
+			viewChecked.Toggled += calendar_ValueChanged;
 			listView.Columns.Add ("", viewChecked);
 			listView.Columns.Add ("Code", model.FinessCodeField);
 			listView.Columns.Add ("FINESS", model.FinessNumField);

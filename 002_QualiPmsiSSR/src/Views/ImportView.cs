@@ -42,6 +42,9 @@ namespace QualiPmsiSSR.Views
             worker.WorkerReportsProgress = true;
             worker.ProgressChanged += worker_ProgressChanged;
             worker.DoWork += backgroundWork;
+            // An exception in the worker, a file that cannot be read or a base that refuses the
+            // stays, ends the import with its message in place of the progress.
+            worker.RunWorkerCompleted += (object s, RunWorkerCompletedEventArgs r) => { if (r.Error != null) worker_ProgressChanged(s, new ProgressChangedEventArgs(-1, r.Error.Message)); };
             // Started on Shown so ProgressChanged updates happen once the dialog is visible.
             this.Shown += (object e, EventArgs m) => { worker.RunWorkerAsync(); };
         }

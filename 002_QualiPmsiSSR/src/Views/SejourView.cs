@@ -340,8 +340,8 @@ namespace QualiPmsiSSR.Views
 			calendarList.Columns.Add("ve", calendarDayColumns[4]);
 			calendarList.Columns.Add("sa", calendarDayColumns[5]);
 			calendarList.Columns.Add("di", calendarDayColumns[6]);
-			// This reads RHS[0], so the stay needs at least one RHS. oldUM is never reassigned, so
-			// every RHS is compared with the first one's unit.
+			// This reads RHS[0], so the stay needs at least one RHS. Each RHS is compared with the
+			// unit of the RHS before it.
 			string oldUM = model.Séjour.RHS[0].UM;
 			foreach (RHS rhs in model.Séjour.RHS) {
 				if (rhs.UM != oldUM) {
@@ -349,6 +349,7 @@ namespace QualiPmsiSSR.Views
 					// one RHS both changes unit and contains a PIE, the PIE note is the one that
 					// remains.
 					labels [17].Markup = "<i>Changement d'unité médicale " + oldUM + "→" + rhs.UM + "</i>";
+					oldUM = rhs.UM;
 				}
 				if (rhs.ContientPrestationInterEtablissement()) {
 					labels[17].Markup = "<i>Prestation inter-établissement (PIE)</i>";
@@ -536,9 +537,8 @@ namespace QualiPmsiSSR.Views
 		}
 
 		/// <summary>
-		/// Empties the three tables and puts back only their header rows. The column lists are not
-		/// emptied here, and AddDiagRow, AddCSARRrow and AddCCAMRow use their counts as the row
-		/// index.
+		/// Empties the three tables and their column lists, and puts back only their header rows.
+		/// AddDiagRow, AddCSARRrow and AddCCAMRow use the counts of the lists as the row index.
 		/// </summary>
 		private void initializeTables()
 		{
@@ -546,6 +546,11 @@ namespace QualiPmsiSSR.Views
 			tableDiag.Clear ();
 			tableCCAM.Clear ();
 			tableCSARR.Clear ();
+			tableDiagCol1.Clear (); tableDiagCol2.Clear ();
+			tableCSARRcol1.Clear (); tableCSARRcol2.Clear (); tableCSARRcol3.Clear (); tableCSARRcol4.Clear ();
+			tableCSARRcol5.Clear (); tableCSARRcol6.Clear (); tableCSARRcol7.Clear (); tableCSARRcol8.Clear ();
+			tableCCAMcol1.Clear (); tableCCAMcol2.Clear (); tableCCAMcol3.Clear (); tableCCAMcol4.Clear ();
+			tableCCAMcol5.Clear (); tableCCAMcol6.Clear (); tableCCAMcol7.Clear ();
 			// margin  and spacing
 			tableCCAM.DefaultColumnSpacing = tableDiag.DefaultColumnSpacing = tableCSARR.DefaultColumnSpacing = 0;
 			tableCCAM.DefaultRowSpacing = tableDiag.DefaultRowSpacing = tableCSARR.DefaultRowSpacing = 0;
@@ -665,8 +670,8 @@ namespace QualiPmsiSSR.Views
 				labels [16].Text = string.Format ("Supplément zone basse :  {0:C}", infosGMT.SupplémentZoneBasse);
 			}
 			// Average amount billed per day of attendance. A Tarif of 3000 over 20 days present
-			// gives 150 per day.
-			double forfaitJour = model.Séjour.Tarif / model.Séjour.NbJoursPresent ();
+			// gives 150 per day; a stay with no day present yet gives 0.
+			double forfaitJour = model.Séjour.NbJoursPresent () == 0 ? 0 : model.Séjour.Tarif / model.Séjour.NbJoursPresent ();
 			labels [6].Markup = string.Format ("<b>Total facturé :  {0:C2} </b> soit {1:C2} par jour", model.Séjour.Tarif, forfaitJour);
 		}
 
@@ -1017,7 +1022,8 @@ namespace QualiPmsiSSR.Views
 			// comes back once loadRHS returns.
 			view.Cursor = CursorType.Wait;
 
-			loadRHS (view.SelectedRow);
+			// A selection cleared (Ctrl+click on the selected week) leaves the panels as they are.
+			if (view.SelectedRow >= 0) loadRHS (view.SelectedRow);
 
 			view.Cursor = CursorType.Arrow;
 		}
