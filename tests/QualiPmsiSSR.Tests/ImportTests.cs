@@ -145,6 +145,9 @@ namespace QualiPmsiSSR.Tests
 			Controller.InstanceFilter = new Filter(dao) { Finess = { TestBase.Finess, other } };
 			model.LoadStat();
 			Assert.Equal(new[] { 7, 2, 5, 14620, 0 }, new[] { model.FiltreNbSejour, model.RecetteGmeSansGmtCorrespondant, model.RecetteGmtDzf, model.RecetteTarifDzf, model.RecetteGmtDzh });
+			// The patient list counts each establishment's stay 1001 and 1003 too.
+			var patients = model.GetPatient();
+			Assert.Equal(7, Enumerable.Range(0, patients.RowCount).Sum(row => (int)patients.GetValue(row, model.ColumnPatientNbSejour.Index)));
 		}
 
 		[Fact]

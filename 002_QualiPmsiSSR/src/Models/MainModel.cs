@@ -391,7 +391,7 @@ namespace QualiPmsiSSR.Models
             var store = new ListStore(ColumnPatientCodePostal, ColumnPatientSexe, ColumnPatientDateNaiss, ColumnPatientAge, ColumnPatientTypeHospi, ColumnPatientNbSejour, ColumnPatientNbRhs, ColumnPatientNbJours, ColumnPatientDateEntre, ColumnPatientDateSortie, ColumnPatientIntervChir, ColumnPatientProjetTherap);
 
 
-            var reader = dao.ExecuteReader("select CodePostal,Sexe,DateNaissance,min(TypeHospi),max(TypeHospi),count(distinct Numero),count(*),sum(NbJourPresent),min(DateDebut),max(DateFin),max(DateInterChir),min(ProjetTherapeutique) from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour where " +
+            var reader = dao.ExecuteReader("select CodePostal,Sexe,DateNaissance,min(TypeHospi),max(TypeHospi),count(distinct Sejour.FINESS||'/'||Numero),count(*),sum(NbJourPresent),min(DateDebut),max(DateFin),max(DateInterChir),min(ProjetTherapeutique) from Sejour inner join RHS on Sejour.FINESS=RHS.FINESS and Sejour.Numero=RHS.NumSejour where " +
                                            Controller.InstanceFilter + " group by CodePostal,Sexe,DateNaissance order by CodePostal,Sexe,DateNaissance");
 
             while (reader.Read())
