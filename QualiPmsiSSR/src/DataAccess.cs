@@ -19,7 +19,7 @@ namespace QualiPmsiSSR
         public const int VERSION = 2;
         public const string FOLDER = "database";
 
-        private string database2;
+        private string referenceDatabase;
 
         DbConnection connection;
 
@@ -53,7 +53,7 @@ namespace QualiPmsiSSR
             attachPath.Value = Path.Combine(Program.Directory, FOLDER, "QualiPMSI.db");
             cmd.Parameters.Add(attachPath);
             cmd.ExecuteNonQuery();
-            database2 = "QualiPMSI";
+            referenceDatabase = "QualiPMSI";
 
             // set final nom base
             Database = Path.GetFileName(path);
@@ -115,60 +115,60 @@ namespace QualiPmsiSSR
         public object ExecuteScalar(string sql, params object[] parameters)
         {
             // execute stream
-            DbCommand database = connection.CreateCommand();
+            DbCommand cmd = connection.CreateCommand();
             // Placeholders {0} and {1} are replaced by the attached base name and the tariff
             // table, so a literal brace in SQL must be doubled; values are bound positionally to
             // "?".
-            database.CommandText = string.Format(sql, database2, TableGMT);
+            cmd.CommandText = string.Format(sql, referenceDatabase, TableGMT);
             foreach (var value in parameters)
             {
-                var p = database.CreateParameter();
+                var p = cmd.CreateParameter();
                 p.Value = value;
-                database.Parameters.Add(p);
+                cmd.Parameters.Add(p);
             }
-            return database.ExecuteScalar();
+            return cmd.ExecuteScalar();
         }
 
         public DbDataReader ExecuteReader(string sql, params object[] parameters)
         {
             // execute stream
-            DbCommand database = connection.CreateCommand();
-            database.CommandText = string.Format(sql, database2, TableGMT);
+            DbCommand cmd = connection.CreateCommand();
+            cmd.CommandText = string.Format(sql, referenceDatabase, TableGMT);
             foreach (var value in parameters)
             {
-                var p = database.CreateParameter();
+                var p = cmd.CreateParameter();
                 p.Value = value;
-                database.Parameters.Add(p);
+                cmd.Parameters.Add(p);
             }
-            return database.ExecuteReader();
+            return cmd.ExecuteReader();
         }
 
         public int Execute(string sql, params object[] parameters)
         {
-            DbCommand database = connection.CreateCommand();
-            database.CommandText = string.Format(sql, database2, TableGMT);
+            DbCommand cmd = connection.CreateCommand();
+            cmd.CommandText = string.Format(sql, referenceDatabase, TableGMT);
             foreach (var value in parameters)
             {
-                var p = database.CreateParameter();
+                var p = cmd.CreateParameter();
                 p.Value = value;
-                database.Parameters.Add(p);
+                cmd.Parameters.Add(p);
             }
-            return database.ExecuteNonQuery();
+            return cmd.ExecuteNonQuery();
         }
 
         public DbCommand Prepare(string sql)
         {
-            DbCommand database = connection.CreateCommand();
+            DbCommand cmd = connection.CreateCommand();
             
-            database.CommandText = string.Format(sql, database2, TableGMT);
+            cmd.CommandText = string.Format(sql, referenceDatabase, TableGMT);
 
             // count parameters
-            foreach (var c in sql) if (c == '?') database.Parameters.Add(database.CreateParameter());
+            foreach (var c in sql) if (c == '?') cmd.Parameters.Add(cmd.CreateParameter());
 
             // prepare the command
-            database.Prepare();
+            cmd.Prepare();
 
-            return database;
+            return cmd;
         }
 
         #endregion

@@ -118,7 +118,7 @@ namespace QualiPmsiSSR.Tests
 			Assert.Equal(new DateTime(2024, 3, 10), model.BasePremierRhs);
 			Assert.Equal(new DateTime(2024, 3, 22), model.FiltreDernierRhs);
 			Assert.Equal(new[] { 4, 10420, 0, 0 }, new[] { model.RecetteGmtDzf, model.RecetteTarifDzf, model.RecetteGmtDzh, model.RecetteGmtDzb });
-			Assert.Equal(new[] { 1, 180, 3, 10240, 0, 0 }, new[] { model.RecetteNbGmeZeroJour, model.RcetteTarifGmeZeroJour, model.RecetteNbGmeNiveau1, model.RecetteTarifGmeNiveau1, model.RecetteNbGmeNiveau2, model.RecetteTarifGmeNiveau2 });
+			Assert.Equal(new[] { 1, 180, 3, 10240, 0, 0 }, new[] { model.RecetteNbGmeZeroJour, model.RecetteTarifGmeZeroJour, model.RecetteNbGmeNiveau1, model.RecetteTarifGmeNiveau1, model.RecetteNbGmeNiveau2, model.RecetteTarifGmeNiveau2 });
 			Assert.Equal(new[] { 1, 4, 10420 }, new[] { model.RecetteGmeSansGmtCorrespondant, model.RecetteTotalGmtFacture, model.RecetteTarifTotalGmt });
 
 			var complete = model.GetTypeHospiStats(1);

@@ -44,7 +44,7 @@ namespace QualiPmsiSSR.Models
         public int RecetteTotalGmtFacture;
         public int RecetteTarifTotalGmt;
         public int RecetteNbGmeZeroJour;
-        public int RcetteTarifGmeZeroJour;
+        public int RecetteTarifGmeZeroJour;
         public int RecetteNbGmeNiveau1;
         public int RecetteTarifGmeNiveau1;
         public int RecetteNbGmeNiveau2;
@@ -86,7 +86,7 @@ namespace QualiPmsiSSR.Models
         public DataField<int> ColumnRhsSemaine;
         public DataField<string> ColumnRhsGme;
         public DataField<int> ColumnRhsGmt;
-        public DataField<int> ColumnRhPresence;
+        public DataField<int> ColumnRhsPresence;
         public DataField<string> ColumnRhsUm;
         public DataField<string> ColumnRhsAutorisation;
         public DataField<string> ColumnRhsModeEntre;
@@ -218,7 +218,7 @@ namespace QualiPmsiSSR.Models
             // Groups on the GME text from its sixth character on. Only the groups "0", "1" and "2"
             // are kept and any other suffix is ignored. A group absent from the result shows 0.
             reader = dao.ExecuteReader("select substr(GME,6), count(*), sum(Tarif) from Sejour where GMT != 0 and (FINESS,Numero) in (select RHS.FINESS,NumSejour from RHS inner join Sejour on RHS.FINESS=Sejour.FINESS and RHS.NumSejour=Sejour.Numero where " + Controller.InstanceFilter + ") group by substr(GME,6)");
-            RecetteNbGmeZeroJour = RcetteTarifGmeZeroJour = RecetteNbGmeNiveau1 = RecetteTarifGmeNiveau1 = RecetteNbGmeNiveau2 = RecetteTarifGmeNiveau2 = 0;
+            RecetteNbGmeZeroJour = RecetteTarifGmeZeroJour = RecetteNbGmeNiveau1 = RecetteTarifGmeNiveau1 = RecetteNbGmeNiveau2 = RecetteTarifGmeNiveau2 = 0;
 
             while (reader.Read())
             {
@@ -226,7 +226,7 @@ namespace QualiPmsiSSR.Models
                 {
                     case "0":
                         RecetteNbGmeZeroJour = reader.GetInt32(1);
-                        RcetteTarifGmeZeroJour = Convert.ToInt32(reader[2]);
+                        RecetteTarifGmeZeroJour = Convert.ToInt32(reader[2]);
                         break;
                     case "1":
                         RecetteNbGmeNiveau1 = reader.GetInt32(1);
@@ -542,7 +542,7 @@ namespace QualiPmsiSSR.Models
             ColumnRhsSemaine = new DataField<int>();
             ColumnRhsGme = new DataField<string>();
             ColumnRhsGmt = new DataField<int>();
-            ColumnRhPresence = new DataField<int>();
+            ColumnRhsPresence = new DataField<int>();
             ColumnRhsUm = new DataField<string>();
             ColumnRhsAutorisation = new DataField<string>();
             ColumnRhsModeEntre = new DataField<string>();
@@ -556,7 +556,7 @@ namespace QualiPmsiSSR.Models
             ColumnRhsAE = new DataField<string>();
             ColumnRhsLibelleAE = new DataField<string>();
 
-            var store = new ListStore(ColumnRhsFiness, ColumnRhsNumSejour, ColumnRhsAnnee, ColumnRhsSemaine, ColumnRhsGme, ColumnRhsGmt, ColumnRhPresence, ColumnRhsUm, ColumnRhsAutorisation, ColumnRhsModeEntre, ColumnRhsProvenance, ColumnRhsModeSortie, ColumnRhsDestination, ColumnRhsFPP, ColumnRhsLibelleFPP, ColumnRhsMMP, ColumnRhsLibelleMMP, ColumnRhsAE, ColumnRhsLibelleAE);
+            var store = new ListStore(ColumnRhsFiness, ColumnRhsNumSejour, ColumnRhsAnnee, ColumnRhsSemaine, ColumnRhsGme, ColumnRhsGmt, ColumnRhsPresence, ColumnRhsUm, ColumnRhsAutorisation, ColumnRhsModeEntre, ColumnRhsProvenance, ColumnRhsModeSortie, ColumnRhsDestination, ColumnRhsFPP, ColumnRhsLibelleFPP, ColumnRhsMMP, ColumnRhsLibelleMMP, ColumnRhsAE, ColumnRhsLibelleAE);
 
 
             var reader = dao.ExecuteReader(" select RHS.FINESS,Numero,RHS.Annee,RHS.Semaine,RHS.GME,RHS.GMT,NbJourPresent as 'Présence',RHS.UM,Autorisation,RHS.ModeEntree,Provenance,RHS.ModeSortie,Destination,RHS.FPP,T1.Libelle as 'Libellé FPP',RHS.MMP,T2.Libelle as 'Libellé MMP',RHS.AE,T4.Libelle as 'Libellé AE'" +
@@ -589,7 +589,7 @@ namespace QualiPmsiSSR.Models
                 store.SetValue(row, ColumnRhsSemaine, reader.GetInt32(3));
                 store.SetValue(row, ColumnRhsGme, reader.GetString(4));
                 store.SetValue(row, ColumnRhsGmt, reader.GetInt32(5));
-                store.SetValue(row, ColumnRhPresence, reader.GetInt32(6));
+                store.SetValue(row, ColumnRhsPresence, reader.GetInt32(6));
                 store.SetValue(row, ColumnRhsUm, reader.GetString(7));
                 store.SetValue(row, ColumnRhsAutorisation, reader.GetString(8));
                 store.SetValue(row, ColumnRhsModeEntre, reader.GetString(9));

@@ -15,11 +15,11 @@ namespace QualiPmsiSSR.Models
 
 		public void Save(bool isPublic)
 		{
-			var today = isPublic ? "GMT_DAF" : "GMT_OQN";
+			var table = isPublic ? "GMT_DAF" : "GMT_OQN";
 			// The option is saved first, then the table is switched for queries made after this
 			// point.
-			dao.Execute("update Option set Valeur=? where Cle=?", today, "Tarif");
-			dao.TableGMT = today;
+			dao.Execute("update Option set Valeur=? where Cle=?", table, "Tarif");
+			dao.TableGMT = table;
 		}
 	}
 }

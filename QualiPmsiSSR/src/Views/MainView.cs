@@ -316,7 +316,7 @@ namespace QualiPmsiSSR.Views
             labels[12].Text = model.RecetteGmtDzb.ToString();
             labels[13].Text = String.Format("{0:C0}", model.RecetteTarifDzb);
             labels[14].Text = model.RecetteNbGmeZeroJour.ToString();
-            labels[15].Text = String.Format("{0:C0}", model.RcetteTarifGmeZeroJour);
+            labels[15].Text = String.Format("{0:C0}", model.RecetteTarifGmeZeroJour);
             labels[16].Text = model.RecetteNbGmeNiveau1.ToString();
             labels[17].Text = String.Format("{0:C0}", model.RecetteTarifGmeNiveau1);
             labels[18].Text = model.RecetteNbGmeNiveau2.ToString();
@@ -1045,7 +1045,7 @@ namespace QualiPmsiSSR.Views
                 listViews[2].Columns.Add("Semaine", model.ColumnRhsSemaine);
                 listViews[2].Columns.Add("GME", model.ColumnRhsGme);
                 listViews[2].Columns.Add("  GMT  ", model.ColumnRhsGmt);
-                listViews[2].Columns.Add("Présence", model.ColumnRhPresence);
+                listViews[2].Columns.Add("Présence", model.ColumnRhsPresence);
                 listViews[2].Columns.Add("UM", model.ColumnRhsUm);
                 listViews[2].Columns.Add("Type", model.ColumnRhsAutorisation);
                 listViews[2].Columns.Add("ME", model.ColumnRhsModeEntre);
