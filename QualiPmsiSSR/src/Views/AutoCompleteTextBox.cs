@@ -115,9 +115,9 @@ namespace QualiPmsiSSR.Views
                     // Shows at most 25 matches, then a "..." marker instead of the 26th.
                     if (++count == 26)
                     {
-                        var lastOne2 = new Label(" . . .");
-                        lastOne2.MarginBottom = 9;
-                        box.PackStart(lastOne2);
+                        var ellipsis = new Label(" . . .");
+                        ellipsis.MarginBottom = 9;
+                        box.PackStart(ellipsis);
                         return;
                     }
 

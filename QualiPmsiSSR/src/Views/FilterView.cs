@@ -106,13 +106,13 @@ namespace QualiPmsiSSR.Views
 		private void enregistrer_Clicked (object sender, EventArgs e)
 		{
 			model.ReadChecks ();
-			// nVide stays true only when no row is checked, and that blocks saving.
-			bool nVide = true;
+			// vide stays true only when no row is checked, and that blocks saving.
+			bool vide = true;
 			for (int row = 0; row < checkList.DataSource.RowCount; row++) {
 				// Column 0 is the checked flag and column 1 the label, matching the order the
 				// ListStore was built with.
 				if (Convert.ToBoolean(checkList.DataSource.GetValue (row, 0))) {
-					nVide = false;
+					vide = false;
 				} else {
 					// Unchecking a row clears its criterion: dates go back to MinValue and lists
 					// are emptied, so an unchecked criterion is never saved.
@@ -136,7 +136,7 @@ namespace QualiPmsiSSR.Views
 				}
 			}
 			// Ticked rows that hold no date, file or establishment give no condition either.
-			if (nVide || model.Filter.ToString () == "1=1") {
+			if (vide || model.Filter.ToString () == "1=1") {
 				MessageDialogXP.ShowWarning("Vous devez filtrer les séjours sur au moins un paramètre");
 			} else {
 				// A blank name is replaced by the one the filter generates itself.

@@ -196,7 +196,7 @@ namespace QualiPmsiSSR.Views
             if (otherFilters.Length > 0)
             {
                 var delFilter = new MenuItem("Supprimer le filtre actuel");
-                delFilter.Clicked += menu2_Clicked;
+                delFilter.Clicked += deleteFilter_Clicked;
                 menuFilter.SubMenu.Items.Add(delFilter);
             }
 
@@ -212,11 +212,11 @@ namespace QualiPmsiSSR.Views
             
             foreach (var item in otherFilters)
             {
-                // The menu label is the filter name. `menu_Clicked` reads it back from the label
-                // to load the filter.
+                // The menu label is the filter name. `otherFilter_Clicked` reads it back from the
+                // label to load the filter.
                 var menuItem = new MenuItem(item);
                 menuFilter.SubMenu.Items.Add(menuItem);
-                menuItem.Clicked += menu_Clicked;
+                menuItem.Clicked += otherFilter_Clicked;
             }
         }
 
@@ -224,7 +224,7 @@ namespace QualiPmsiSSR.Views
         /// Deletes the current filter after confirmation, then refreshes everything that depends on
         /// the active filter.
         /// </summary>
-        void menu2_Clicked(object sender, EventArgs e)
+        void deleteFilter_Clicked(object sender, EventArgs e)
         {
             // Checked again at click time because the filter list may have changed since the menu
             // was built.
@@ -251,7 +251,7 @@ namespace QualiPmsiSSR.Views
         /// Switches to the filter whose name is the clicked item's label. The title, menu, summary
         /// and lists are then refreshed in the same order as after a deletion.
         /// </summary>
-        void menu_Clicked(object sender, EventArgs e)
+        void otherFilter_Clicked(object sender, EventArgs e)
         {
             var menuItem = (MenuItem)sender;
             Controller.InstanceFilter.Load(menuItem.Label);
@@ -564,31 +564,31 @@ namespace QualiPmsiSSR.Views
             // column.
             labels[8].MinWidth = labels[10].MinWidth = labels[12].MinWidth = labels[14].MinWidth = labels[16].MinWidth = labels[18].MinWidth = labels[21].MinWidth = 200;
 
-            var window = new VBox();
-            window.Spacing = 2;
-            window.MarginBottom = 0;
+            var vBox = new VBox();
+            vBox.Spacing = 2;
+            vBox.MarginBottom = 0;
 
-            window.PackStart(label);
-            window.PackStart(hBox1);
-            window.PackStart(hBox2);
-            window.PackStart(hBox3);
-            window.PackStart(hBox4);
-            window.PackStart(label2);
-            window.PackStart(hBox5);
-            window.PackStart(hBox6);
-            window.PackStart(hBox7);
-            window.PackStart(hBox8);
-            window.PackStart(hBox9);
-            window.PackStart(hBox10);
-            window.PackStart(hBox11);
-            window.PackStart(hBox12);
-            window.PackStart(hBox13);
-            window.PackStart(hBox14);
-            window.PackStart(hBox15);
+            vBox.PackStart(label);
+            vBox.PackStart(hBox1);
+            vBox.PackStart(hBox2);
+            vBox.PackStart(hBox3);
+            vBox.PackStart(hBox4);
+            vBox.PackStart(label2);
+            vBox.PackStart(hBox5);
+            vBox.PackStart(hBox6);
+            vBox.PackStart(hBox7);
+            vBox.PackStart(hBox8);
+            vBox.PackStart(hBox9);
+            vBox.PackStart(hBox10);
+            vBox.PackStart(hBox11);
+            vBox.PackStart(hBox12);
+            vBox.PackStart(hBox13);
+            vBox.PackStart(hBox14);
+            vBox.PackStart(hBox15);
             // The first mouse entry shows the box once. `onEnteredResume` then unsubscribes
             // itself.
-            window.MouseEntered += this.onEnteredResume;
-            return window;
+            vBox.MouseEntered += this.onEnteredResume;
+            return vBox;
         }
 
         VBox initializePatient()
@@ -615,7 +615,7 @@ namespace QualiPmsiSSR.Views
             buttonSearch.HeightRequest = copyListView0.HeightRequest = 25;
             textEntries[19].PlaceholderText = "JJ/MM/AAAA";
             // Reformats an 8-digit date typed without slashes when the field loses focus.
-            textEntries[19].LostFocus += this.MainView_LostFocus;
+            textEntries[19].LostFocus += this.dateNaissance_LostFocus;
 
             comboSexe.MarginRight = textEntries[0].MarginRight = 20;
 
@@ -650,7 +650,7 @@ namespace QualiPmsiSSR.Views
         /// Turns "DDMMYYYY" into "DD/MM/YYYY". For example, "01022015" becomes "01/02/2015". Any
         /// other length is left untouched, and the digits are not checked.
         /// </summary>
-        void MainView_LostFocus(object sender, EventArgs e)
+        void dateNaissance_LostFocus(object sender, EventArgs e)
         {
             var entry = (TextEntry)sender;
 

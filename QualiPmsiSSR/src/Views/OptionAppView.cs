@@ -48,21 +48,21 @@ namespace QualiPmsiSSR.Views
 
             //Frame groupe Groupage
             VBox vBox = new VBox();
-            Frame Groupage = new Frame(vBox);
-            Groupage.Label = "Fonction de groupage";
-            Groupage.Padding = 10;
+            Frame frameGroupage = new Frame(vBox);
+            frameGroupage.Label = "Fonction de groupage";
+            frameGroupage.Padding = 10;
             vBox.Spacing = 0;
             vBox.PackStart(radioButton1);
             vBox.PackStart(radioButton2);
             vBox.PackStart(fileSelected);
 
             //AVERTISSEMENT
-            Label label3 = new Label();
-            label3.MarginTop = 9;
-            label3.Markup = "<i><b>Attention !</b>" + Environment.NewLine +
+            Label labelAvertissement = new Label();
+            labelAvertissement.MarginTop = 9;
+            labelAvertissement.Markup = "<i><b>Attention !</b>" + Environment.NewLine +
                 "Le PdG-SSR fourni par l'ATIH" + Environment.NewLine +
                 "ne fonctionne qu'avec Windows</i>";
-            vBox.PackStart(label3);
+            vBox.PackStart(labelAvertissement);
 
             //bouton de sauvegarde
             Button btnSave = new Button("Enregistrer");
@@ -71,7 +71,7 @@ namespace QualiPmsiSSR.Views
 
             //Vertical Box contenant les éléments
             VBox myVerticalBox = new VBox();
-            myVerticalBox.PackStart(Groupage);
+            myVerticalBox.PackStart(frameGroupage);
             myVerticalBox.PackStart(btnSave);
 
             Content = myVerticalBox;

@@ -37,10 +37,10 @@ namespace QualiPmsiSSR.Views
             radioButton1.Group = radioButton2.Group;
 
             VBox vBox = new VBox();
-            Frame Groupe3 = new Frame(vBox);
-            Groupe3.Label = "Tarifs GMT applicables";
-            Groupe3.Padding = 10;
-            Groupe3.MinWidth = 230;
+            Frame frameTarifs = new Frame(vBox);
+            frameTarifs.Label = "Tarifs GMT applicables";
+            frameTarifs.Padding = 10;
+            frameTarifs.MinWidth = 230;
             vBox.PackStart(radioButton1);
             vBox.PackStart(radioButton2);
 
@@ -51,7 +51,7 @@ namespace QualiPmsiSSR.Views
 
             //Vertical Box contenant les éléments
             VBox myVerticalBox = new VBox();
-            myVerticalBox.PackStart(Groupe3);
+            myVerticalBox.PackStart(frameTarifs);
             myVerticalBox.PackStart(btnSave);
 
             Content = myVerticalBox;

@@ -131,22 +131,22 @@ namespace QualiPmsiSSR.Views
 		/// </summary>
 		private void initialize()
 		{
-			Table vboxInfo = new Table();
-			vboxInfo.MarginLeft = vboxInfo.MarginRight = 15d;
-			vboxInfo.MarginBottom = vboxInfo.MarginTop = 10d;
+			Table tableInfo = new Table();
+			tableInfo.MarginLeft = tableInfo.MarginRight = 15d;
+			tableInfo.MarginBottom = tableInfo.MarginTop = 10d;
 			int age = model.Séjour.AgePatient();
 
-			vboxInfo.Add(initializeInfoPatient(age), 1, 0, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
-			vboxInfo.Add(new ImageView(initializeInfoPatientImage(age)), 0, 0, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
-			vboxInfo.Add(initializeInfoHospi(), 1, 1, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
-			vboxInfo.Add(new ImageView(images[1]), 0, 1, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
-			vboxInfo.Add(initializeInfoGME(), 3, 0, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
-			vboxInfo.Add(new ImageView(images[2]), 2, 0, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
+			tableInfo.Add(initializeInfoPatient(age), 1, 0, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
+			tableInfo.Add(new ImageView(initializeInfoPatientImage(age)), 0, 0, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
+			tableInfo.Add(initializeInfoHospi(), 1, 1, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
+			tableInfo.Add(new ImageView(images[1]), 0, 1, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
+			tableInfo.Add(initializeInfoGME(), 3, 0, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
+			tableInfo.Add(new ImageView(images[2]), 2, 0, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
 			HBox GMT = new HBox();
 			GMT.PackStart(initializeInfoGMT());
 			GMT.PackEnd(initializeInfoButton());
-			vboxInfo.Add(GMT, 3, 1, 1, 1, true, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
-			vboxInfo.Add(new ImageView(images[3]), 2, 1, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
+			tableInfo.Add(GMT, 3, 1, 1, 1, true, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
+			tableInfo.Add(new ImageView(images[3]), 2, 1, 1, 1, false, false, WidgetPlacement.Center, WidgetPlacement.Center, -1, -1, -1, -1, -1);
 
 			// labels[2] is the grey banner between the header and the RHS area. loadRHS fills it
 			// with "RHS n° x / n".
@@ -162,7 +162,7 @@ namespace QualiPmsiSSR.Views
 
 			VBox vbox = new VBox();
 			vbox.Spacing = 0;
-			vbox.PackStart(vboxInfo);
+			vbox.PackStart(tableInfo);
 			vbox.PackStart(labels[2]);
 			vbox.PackStart(hboxRHS, true);
 			Content = vbox;
@@ -277,9 +277,9 @@ namespace QualiPmsiSSR.Views
 		{
 			VBox vbox = new VBox ();
 			vbox.Spacing = 2;
-			Label labelGenusHospi = new Label();
-			labelGenusHospi.Markup = "<b>" + model.GetTypeHospitalisation() + "</b>";
-			vbox.PackStart (labelGenusHospi);
+			Label labelTypeHospi = new Label();
+			labelTypeHospi.Markup = "<b>" + model.GetTypeHospitalisation() + "</b>";
+			vbox.PackStart (labelTypeHospi);
 			// An unset end date (MinValue) means the stay is still running, so only the start date
 			// is shown.
 			if (model.Séjour.DateFin == DateTime.MinValue) {
@@ -836,7 +836,7 @@ namespace QualiPmsiSSR.Views
 				switch (tableDiagCol2.Count)
 				{
 				case 0:
-					type = "FFP";
+					type = "FPP";
 					break;
 				case 1:
 					type = "MMP";
