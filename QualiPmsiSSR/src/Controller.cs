@@ -256,9 +256,7 @@ namespace QualiPmsiSSR
                     sb.AppendLine();
                 }
 
-                string data = sb.ToString();
-
-                Clipboard.SetData<string>(data);
+                Clipboard.SetData(sb.ToString());
             }
         }
     }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Data;
 using System.Text;
-using System.Data.Odbc;
 using System.Collections.Generic;
 using QualiPmsiSSR.Views;
 
@@ -108,7 +107,7 @@ namespace QualiPmsiSSR.Models
 
             BaseNomDatabase = dao.Database;
             // The query file is loaded once here and kept for the life of the model.
-            Requêtes = DataAccess.GetQueries(Path.Combine(Program.Directory, "database", "Requêtes.sql"));
+            Requêtes = DataAccess.GetQueries(Path.Combine(Program.Directory, DataAccess.FOLDER, "Requêtes.sql"));
         }
 
         /// <summary>

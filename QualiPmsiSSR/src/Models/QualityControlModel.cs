@@ -18,7 +18,7 @@ namespace QualiPmsiSSR.Models
 		{
 			this.dao = dao;
 			// The query file is read once, when the model is built.
-			Queries = DataAccess.GetQueries(Path.Combine(Program.Directory, "database", FILENAME));
+			Queries = DataAccess.GetQueries(Path.Combine(Program.Directory, DataAccess.FOLDER, FILENAME));
 		}
 
 		/// <summary>

@@ -40,7 +40,7 @@ namespace QualiPmsiSSR.Views
             info.PackStart(website);
             info.PackEnd(copyright);
 
-            // logo со всем остальным
+            // logo avec le reste
             var prebox = new HBox();
             prebox.PackStart(logo);
             prebox.PackStart(info);

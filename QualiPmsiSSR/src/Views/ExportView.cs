@@ -62,7 +62,7 @@ namespace QualiPmsiSSR.Views
             // this is an update for the progressBar
             else if (e.ProgressPercentage > 0)
             {
-                progressBar.Fraction = (double)e.ProgressPercentage / (double)model.Séjours.Count;
+                progressBar.Fraction = (double)e.ProgressPercentage / model.Séjours.Count;
             }
         }
 

@@ -70,7 +70,7 @@ namespace QualiPmsiSSR.Views
             {
                 // Percentage is the count of stored stays, so dividing by the total gives a 0..1
                 // fraction; e.g. 50 of 200 is 0.25.
-                progressBar.Fraction = (double)e.ProgressPercentage / (double)model.Séjours.Count;
+                progressBar.Fraction = (double)e.ProgressPercentage / model.Séjours.Count;
             }
         }
 

@@ -86,7 +86,7 @@ namespace QualiPmsiSSR.Views
             var imageView = new ImageView(Xwt.Drawing.Image.FromFile(Path.Combine(Program.Directory, "icons", "HospitalBuilding1.png")).Scale(0.4));
             var imageView2 = new ImageView(Xwt.Drawing.Image.FromFile(Path.Combine(Program.Directory, "icons", "Questionnaire.png")).Scale(0.5));
             imageView.VerticalPlacement = WidgetPlacement.Start;
-            imageView2.HorizontalPlacement = imageView2.HorizontalPlacement = WidgetPlacement.Center;
+            imageView2.HorizontalPlacement = WidgetPlacement.Center;
             imageView.MarginTop = imageView.MarginLeft = imageView.MarginRight = imageView2.MarginLeft = imageView2.MarginRight = 20;
             imageView.MarginBottom = 40;
 

@@ -101,7 +101,7 @@ namespace QualiPmsiSSR.Views
                 }
                 else if (!fileSelected.FileName.EndsWith("grpssr.exe"))
                 {
-                    QualiPmsiSSR.Views.MessageDialogXP.ShowWarning("Le fichier sélectionné ne semble pas correspondre avec le programme de groupage fournit par l'ATIH (grpssr.exe)", null);
+                    MessageDialogXP.ShowWarning("Le fichier sélectionné ne semble pas correspondre avec le programme de groupage fournit par l'ATIH (grpssr.exe)", null);
                 }
             }
 

@@ -57,7 +57,7 @@ namespace QualiPmsiSSR.Views
 		private void buttonCreateBase_Clicked(object sender = null, EventArgs e = null)
 		{
 			SaveFileDialog dialog = new SaveFileDialog("Créer une nouvelle base de travail QualiPMSI");
-			dialog.Filters.Add(new FileDialogFilter("Base QualiPMSI SSR", new string[] { "*.qssr" }));
+			dialog.Filters.Add(new FileDialogFilter("Base QualiPMSI SSR", new string[] { "*" + Controller.FILE_EXTENSION }));
 			dialog.Filters.Add(new FileDialogFilter("Tous les fichiers", new string[] { "*.*" }));
 			dialog.Multiselect = false;
 			if (dialog.Run())
@@ -78,7 +78,7 @@ namespace QualiPmsiSSR.Views
 		private void buttonOpenBase_Clicked(object sender, EventArgs e)
 		{
 			OpenFileDialog dialog = new OpenFileDialog("Ouvrir une base de travail QualiPMSI");
-			dialog.Filters.Add(new FileDialogFilter("Base QualiPMSI SSR", new string[] { "*.qssr" }));
+			dialog.Filters.Add(new FileDialogFilter("Base QualiPMSI SSR", new string[] { "*" + Controller.FILE_EXTENSION }));
 			dialog.Filters.Add(new FileDialogFilter("Tous les fichiers", new string[] { "*.*" }));
 			dialog.Multiselect = false;
 			if (dialog.Run())
